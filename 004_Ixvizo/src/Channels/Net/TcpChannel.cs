@@ -1,0 +1,11 @@
+using System.Net.Sockets;
+
+namespace Ixvizo.Channels.Net
+{
+    public class TcpChannel
+    {
+        public TcpChannel()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ixvizo.Threading
+{
+    public sealed class AsyncOperationCancelException : Exception
+    {
+        public AsyncOperationCancelException()
+        {
+        }
+    }
+}

@@ -114,7 +114,7 @@ namespace RALLEVEL.AutoUpdater
 
                 if (parentPid == -1)
                 {
-                    Helpers.ShowError("Invalid process ID passed, full args: '{0}'. Terminating.",
+                    Helpers.ShowError("Invalid process ID passed, full args: '{0}'. Terminating.", "Initialization error",
                                       String.Join(" ", Arguments));
                     return -1;
                 }

@@ -102,6 +102,7 @@ namespace RALLEVEL.AutoUpdater
            ) {
           if (mostRecentUpdate.Target == UpdateTarget.AutoUpdater && update.Target != UpdateTarget.AutoUpdater) {
             Ixvizo.Log.Note("Would-be-relevant update skipped because of the AutoUpdater target priority.");
+            continue;
           }
           Ixvizo.Log.Info("Update flagged as most relevant so far.");
           mostRecentUpdate = update;

@@ -36,6 +36,13 @@ namespace Ixvizo
             self.Arm();
             return self;
         }
+        /// <summary>
+        /// Runs onTick every msTickTime, tickNum times (Timeout.Infinite: until cancelled).
+        /// </summary>
+        public static DelayedAction Execute(int tickNum, int msTickTime, Action onTick)
+        {
+            return Execute(tickNum, msTickTime, onTick, null);
+        }
         public static DelayedAction Execute(int tickNum, int msTickTime, Action onTick, Action onFinalTick)
         {
             var self = Create(tickNum, msTickTime, onTick, onFinalTick);
@@ -105,7 +112,7 @@ namespace Ixvizo
                         // Cancel runs first with TickCount at 0, so it stops the timer without
                         // raising Cancelled.
                         Cancel();
-                        OnFinalTick();
+                        if (OnFinalTick != null) { OnFinalTick(); }
                         _FireExecuted();
                         return;
                     }

@@ -40,7 +40,8 @@ namespace RALLEVEL.AutoUpdater.Common
     protected InstallerBase(UpdateInfo update)
     {
       Update = update;
-      InstallationFolder = Rallevel.Folder;
+      // A new build is installed into its own folder, the one that holds its download folder.
+      InstallationFolder = update.IsNewBuild ? System.IO.Path.GetDirectoryName(update.DownloadPath) : Rallevel.Folder;
     }
 
     protected void ChangeStatus(RALLEVEL.AutoUpdater.Installer.InstallerStatus newStatus)

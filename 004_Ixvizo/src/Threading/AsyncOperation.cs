@@ -380,7 +380,7 @@ namespace Ixvizo.Threading
 		/// <exception cref="T:InvalidOperationException">Thrown when the operation cannot be started in its current <see cref="P:AsyncOperation.Status" />.</exception>
 		public virtual void Start ( )
 		{
-			if ( Status != AsyncOperationStatus.NotStarted )
+			if ( Status != AsyncOperationStatus.Idle )
 			{
 				if ( ! IsFinished )
 				{

@@ -23,6 +23,16 @@ namespace Ixvizo.Threading
         /// Specify that the asynchronous operation should be pausable. This is
         /// only needed when using 'CreateDedicatedThread'.
         /// </summary>
-        Pausable = 2
+        Pausable = 2,
+
+        /// <summary>
+        /// The operation takes a single cancel request.
+        /// </summary>
+        AllowSingleCancellation = 4,
+
+        /// <summary>
+        /// The operation keeps its state after it has finished.
+        /// </summary>
+        PreserveOperationState = 8
     }
 }

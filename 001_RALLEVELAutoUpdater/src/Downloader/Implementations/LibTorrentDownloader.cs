@@ -43,7 +43,7 @@ namespace RALLEVEL.AutoUpdater.Downloader.Implementations
             : base(update)
         {
             torrent = new DorsaNor();
-            torrent.SetOption(DorsaNor.ConfigOption.Port, Port);
+            torrent.SetOption(DorsaNor.ConfigOption.port, Port);
         }
         #endregion
 
@@ -118,22 +118,22 @@ namespace RALLEVEL.AutoUpdater.Downloader.Implementations
         {
             switch (state)
             {
-                case DorsaNor.State.AllocatingFiles:
-                case DorsaNor.State.CheckingResumeData:
-                case DorsaNor.State.QueuedForChecking:
-                case DorsaNor.State.CheckingFiles:
+                case DorsaNor.State.allocating:
+                case DorsaNor.State.checking_resume_data:
+                case DorsaNor.State.queued_for_checking:
+                case DorsaNor.State.checking_files:
                     return DownloaderStatus.Hashing;
 
-                case DorsaNor.State.Downloading:
-                case DorsaNor.State.DownloadingMetadata:
+                case DorsaNor.State.downloading:
+                case DorsaNor.State.downloading_metadata:
                     // The native state does not report a pause, so the local flag decides between
                     // Paused and Downloading.
                     return isPaused ? DownloaderStatus.Paused : DownloaderStatus.Downloading;
 
-                case DorsaNor.State.Finished:
+                case DorsaNor.State.finished:
                     return DownloaderStatus.Completed;
 
-                case DorsaNor.State.Seeding:
+                case DorsaNor.State.seeding:
                     // Once seeding is seen, IsSeeding stays set until Cancel clears it.
                     IsSeeding = true;
                     return DownloaderStatus.Completed;
@@ -166,6 +166,13 @@ namespace RALLEVEL.AutoUpdater.Downloader.Implementations
             torrent.AddTorrent(TorrentPath, FolderPath);
 
             _InitStatsUpdater();
+        }
+        /// <summary>
+        /// Adding the torrent over the files already downloaded checks them and seeds them.
+        /// </summary>
+        public override void StartSeeding()
+        {
+            Start();
         }
         public override void Pause()
         {

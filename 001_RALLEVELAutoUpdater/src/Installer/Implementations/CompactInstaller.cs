@@ -6,6 +6,7 @@ using System.Threading;
 using System.Collections.Generic;
 using Ixvizo;
 using Ionic.Zip;
+using RALLEVEL.AutoUpdater.Common;
 
 namespace RALLEVEL.AutoUpdater.Installer.Implementations
 {
@@ -55,6 +56,16 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 		/// <summary>Initializes a new instance of the <see cref="CompactInstaller"/> class.</summary>
 		/// <param name="update">Information of the update.</param>
 		public CompactInstaller(UpdateInfo update) : base(update) { }
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>The installer is working while it extracts; only then can it be cancelled.</summary>
+		public override bool IsWorking
+		{
+			get { return Status == InstallerStatus.Installing; }
+		}
 
 		#endregion
 
@@ -165,12 +176,12 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 
 				// Find out the absolute path of the item to be extracted and see if it exists.
 				// This is required for us to be able to decide if the update file is new or not.
-				string fullPath = Helpers.CombinePaths(Rallevel.Folder, entry.FileName);
+				string fullPath = Helpers.CombinePaths(InstallationFolder, entry.FileName);
 
 				try 
 				{
 					// Every entry has to end up inside the RALLEVEL folder.
-					if (!_IsInsideFolder(Rallevel.Folder, entry.FileName))
+					if (!_IsInsideFolder(InstallationFolder, entry.FileName))
 						throw new UpdaterException("The update archive contains an entry pointing outside of the RALLEVEL folder.");
 
 					// If item is a file that exists, it will be replaced - we'll back it up before.
@@ -186,24 +197,24 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 					else
 					{
 						// It's a file/folder that did not exist before - remember it for deletion in case of cancel.
-						_DiscoverNewDirs(Rallevel.Folder, entry.IsDirectory ? entry.FileName : System.IO.Path.GetDirectoryName(entry.FileName));
+						_DiscoverNewDirs(InstallationFolder, entry.IsDirectory ? entry.FileName : System.IO.Path.GetDirectoryName(entry.FileName));
 						// New directories are recorded while they still do not exist; once Extract
 						// has created them, _DiscoverNewDirs would no longer see them as new.
 						if (entry.IsDirectory)
 						{
 							addedOnlyDirs.Add(fullPath);
-							_DiscoverNewDirs(Rallevel.Folder, entry.FileName);
+							_DiscoverNewDirs(InstallationFolder, entry.FileName);
 						}
 						else
 						{
 							addedOnlyFiles.Add(fullPath);
-							_DiscoverNewDirs(Rallevel.Folder, System.IO.Path.GetDirectoryName(entry.FileName));
+							_DiscoverNewDirs(InstallationFolder, System.IO.Path.GetDirectoryName(entry.FileName));
 						}
 					}
 
-					// Extract writes under Rallevel.Folder using the entry's own relative path,
+					// Extract writes under InstallationFolder using the entry's own relative path,
 					// which was checked by _IsInsideFolder above.
-					entry.Extract(Rallevel.Folder, ExtractExistingFileAction.OverwriteSilently);
+					entry.Extract(InstallationFolder, ExtractExistingFileAction.OverwriteSilently);
 				}
 				catch (Exception e)
 				{
@@ -248,7 +259,7 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 			try
 			{
 				// We can provide no progress here - it would be a waste of CPU power.
-				foreach (string file in Directory.GetFiles(Rallevel.Folder, "*." + BackupFileExtension, SearchOption.AllDirectories))
+				foreach (string file in Directory.GetFiles(InstallationFolder, "*." + BackupFileExtension, SearchOption.AllDirectories))
 					File.Delete(file);
 			}
 			catch (Exception e)
@@ -296,19 +307,19 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 			Log.Trace("Activating the Crysis or Crysis Wars build...");
 			// The active build sits in bin32 and bin64; the variant folders are copied over it
 			// depending on the host game.
-			string bin32 = Helpers.CombinePaths(Rallevel.Folder, "bin32", "rallevel.dll");
-			string bin64 = Helpers.CombinePaths(Rallevel.Folder, "bin64", "rallevel.dll");
+			string bin32 = Helpers.CombinePaths(InstallationFolder, "bin32", "rallevel.dll");
+			string bin64 = Helpers.CombinePaths(InstallationFolder, "bin64", "rallevel.dll");
 
 			if (Rallevel.IsCrysisWarsHosted)
 			{
-				Helpers.TryCopyFile(Helpers.CombinePaths(Rallevel.Folder, "bin32wars", "rallevel.dll"), bin32);
-				Helpers.TryCopyFile(Helpers.CombinePaths(Rallevel.Folder, "bin64wars", "rallevel.dll"), bin64);
+				Helpers.TryCopyFile(Helpers.CombinePaths(InstallationFolder, "bin32wars", "rallevel.dll"), bin32);
+				Helpers.TryCopyFile(Helpers.CombinePaths(InstallationFolder, "bin64wars", "rallevel.dll"), bin64);
 				Log.Info("Crysis Wars build activated successfully.");
 				return;
 			}
 
-			Helpers.TryCopyFile(Helpers.CombinePaths(Rallevel.Folder, "bin32crysis", "rallevel.dll"), bin32);
-			Helpers.TryCopyFile(Helpers.CombinePaths(Rallevel.Folder, "bin64crysis", "rallevel.dll"), bin64);
+			Helpers.TryCopyFile(Helpers.CombinePaths(InstallationFolder, "bin32crysis", "rallevel.dll"), bin32);
+			Helpers.TryCopyFile(Helpers.CombinePaths(InstallationFolder, "bin64crysis", "rallevel.dll"), bin64);
 			Log.Info("Crysis build activated successfully.");
 		}
 

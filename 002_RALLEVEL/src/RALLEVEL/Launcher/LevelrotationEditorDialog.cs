@@ -75,7 +75,7 @@ namespace RALLEVEL.Launcher
             }
             catch (Exception ex)
             {
-                Helpers.ShowError("Error initializing the level rotation file: {0}", ex.Message);
+                Helpers.ShowError("Error initializing the level rotation file: {0}", "Launcher error", ex.Message);
                 Log.LogException(ex);
                 // Closing from Shown leaves levelrot null, and the handlers below that use it must
                 // not run afterwards.
@@ -189,7 +189,7 @@ namespace RALLEVEL.Launcher
             // the group header is used as the game mode name, so such a map cannot be added.
             if (selectedItem.Group.Header == null)
             {
-                Helpers.ShowError("Invalid map '{0}' selected, unable to add it to the level rotation.", shortMapName);
+                Helpers.ShowError("Invalid map '{0}' selected, unable to add it to the level rotation.", "Launcher error", shortMapName);
                 return;
             }
 

@@ -47,7 +47,7 @@ namespace RALLEVEL.Launcher {
 				catch(Exception err) {
 					Log.Trace("Error creating own folder at '{0}', exception below.", Folder);
 					Log.LogException(err);
-					Helpers.ShowError("Unable to create the launcher folder on path '{0}'. Please make sure that you're running this program as an administrator and restart the program.\nIf nothing helps, try creating the folder manually.\nError message: {1}", Folder, err.Message);
+					Helpers.ShowError("Unable to create the launcher folder on path '{0}'. Please make sure that you're running this program as an administrator and restart the program.\nIf nothing helps, try creating the folder manually.\nError message: {1}", "Launcher error", Folder, err.Message);
 					Environment.Exit(-100);
 				}
 			}
@@ -170,7 +170,7 @@ namespace RALLEVEL.Launcher {
 				}
 				catch(Exception err2) {
 					ErrorReporter.ReportCrash(err2);
-					Helpers.ShowError("Could not reset your settings file. The developer will be notified of the issue. The program will now terminate.\nError: {0}", err2.Message);
+					Helpers.ShowError("Could not reset your settings file. The developer will be notified of the issue. The program will now terminate.\nError: {0}", "Launcher error", err2.Message);
 					return;
 				}
 			}

@@ -15,7 +15,7 @@ namespace RALLEVEL.Launcher.Repair
     /// <summary>
     /// Provides functionality for repairing builds (e.g. re-downloading corrupt files).
     /// </summary>
-    public sealed class BuildRepairer : AsyncOperation
+    public sealed class BuildRepairer : Ixvizo.Threading.AsyncOperation
     {
         /// <summary>
         /// The base URI where the updated build files can be downloaded from.
@@ -195,7 +195,7 @@ namespace RALLEVEL.Launcher.Repair
 
         protected override void PerformCleanup()
         {
-            if (Status != AsyncOperationStatus.Finished)
+            if (Status != AsyncOperationStatus.Completed)
             {
                 try { fileInstallTrans.Rollback(); }
                 catch (InvalidOperationException) { }
@@ -216,12 +216,12 @@ namespace RALLEVEL.Launcher.Repair
             cancelRequest = new CancelRequest(2);
         }
 
-        public void Pause()
+        public override void Pause()
         {
             pauseWaitEvent.Reset();
         }
 
-        public void Resume()
+        public override void Resume()
         {
             pauseWaitEvent.Set();
         }

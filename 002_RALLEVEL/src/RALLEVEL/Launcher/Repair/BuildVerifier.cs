@@ -293,7 +293,7 @@ namespace RALLEVEL.Launcher.Repair
         /// <summary>
         /// Pauses the verification process.
         /// </summary>
-        public void Pause()
+        public override void Pause()
         {
             pauseWaitEvent.Reset();
         }
@@ -301,7 +301,7 @@ namespace RALLEVEL.Launcher.Repair
         /// <summary>
         /// Resumes the verification process.
         /// </summary>
-        public void Resume()
+        public override void Resume()
         {
             pauseWaitEvent.Set();
         }

@@ -111,6 +111,21 @@ namespace RALLEVEL.Launcher.Repair
         #endregion
 
         #region build verify
+        private void _InitializeVerifyBuild()
+        {
+            verifier = BuildVerifier.Initialize();
+            verifier.Finished += verifier_Finished;
+            verifier.Progress += verifier_Progress;
+            verifier.CorruptedFileFound += verifier_CorruptedFileFound;
+            verifier.FileAccessError += verifier_FileAccessError;
+
+            c_lblInfo.Text = ScanningBuildInfoMessage;
+            // The handle is created here, on the UI thread, so that the verifier's events are
+            // marshalled to it from the start.
+            CreateHandle();
+            verifier.Start();
+        }
+
         private void verifier_Finished(object sender, AsyncOperationFinishedEventArgs<Unit> e)
         {
             this.SafeInvoke(() =>
@@ -121,7 +136,7 @@ namespace RALLEVEL.Launcher.Repair
                     this.Close();
                     return;
                 }
-                if (e.Status == AsyncOperationStatus.Faulted)
+                if (e.Status == AsyncOperationStatus.ThrewException)
                 {
                     _HandleOperationException(e.ExceptionThrown);
                     return;
@@ -293,11 +308,11 @@ namespace RALLEVEL.Launcher.Repair
                         guiUpdateEventWaitHandle.Set();
                         break;
 
-                    case AsyncOperationStatus.Faulted:
+                    case AsyncOperationStatus.ThrewException:
                         _HandleOperationException(e.ExceptionThrown);
                         break;
 
-                    case AsyncOperationStatus.RanToCompletion:
+                    case AsyncOperationStatus.Completed:
                         this.Text = string.Format(Tag.ToString(), "Done");
                         isFinished = true;
                         MessageBox.Show("Your RALLEVEL build has been repaired successfully.",

@@ -320,9 +320,9 @@ namespace RALLEVEL.AutoUpdater
 		public static void CreatePath(String path)
 		{
 			StringBuilder sb = new StringBuilder();
-			// Only backslash is treated as a separator. The first segment, for example a drive
-			// "C:", is taken as existing and is never created.
-			string[] pathSplit = path.Split('\\');
+			// Backslash and slash are separators. The first segment, for example a drive "C:", is
+			// taken as existing and is never created.
+			string[] pathSplit = path.Split('\\', '/');
 			bool first = true;
 			foreach (string subPath in pathSplit)
 			{

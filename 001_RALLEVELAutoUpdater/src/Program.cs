@@ -29,7 +29,8 @@ namespace RALLEVEL.AutoUpdater
             Application.ExecutablePath,
             Helpers.CombinePaths(Application.StartupPath, "dorsanor.dll"),
             Helpers.CombinePaths(Application.StartupPath, "DorsaNor.dll"),
-            Helpers.CombinePaths(Application.StartupPath, "Ionic.Zip.dll"),
+            Helpers.CombinePaths(Application.StartupPath, "DotNetZip.dll"),
+            Helpers.CombinePaths(Application.StartupPath, "libdorsanor.so"),
             Helpers.CombinePaths(Application.StartupPath, "Ixvizo.dll"),
         };
         #endregion
@@ -123,9 +124,9 @@ namespace RALLEVEL.AutoUpdater
 
                 Process parentProcess = Process.GetProcessById(parentPid);
 
-                // The worker runs from application data, so the RALLEVEL folder is recovered from the
-                // parent's executable path.
-                knownRallevelPath = Path.GetDirectoryName(parentProcess.MainModule.FileName);
+                // The worker runs from application data, so the parent hands over its RALLEVEL folder
+                // after its process ID.
+                knownRallevelPath = Arguments[Array.IndexOf(Arguments, StartUpdateCommandArg) + 2];
                 Log.Note("Detected RALLEVEL path: {0}", knownRallevelPath);
 
                 Log.Trace("Killing parent process...");
@@ -134,8 +135,10 @@ namespace RALLEVEL.AutoUpdater
                 // single-instance mutex for the worker.
                 parentProcess.Kill();
                 Log.Trace("Waiting for the parent process to exit...");
-                // Waits at most 1.5 seconds; a parent that is still alive aborts the worker.
-                parentProcess.WaitForExit(1500);
+                // Waits at most 1.5 seconds; a parent that is still alive aborts the worker. The exit
+                // is polled, as Mono's WaitForExit can return at once for a process that is not a child.
+                for (int waited = 0; waited < 1500 && !parentProcess.HasExited; waited += 100)
+                    Thread.Sleep(100);
                 if (!parentProcess.HasExited)
                 {
                     Helpers.ShowError("The parent Auto Updater process did not exit in time. It is possible that it is frozen.\nThe updater will now exit.",
@@ -362,7 +365,7 @@ namespace RALLEVEL.AutoUpdater
             var copyProcess = new Process();
             // Passes this process's ID so that the worker can find the RALLEVEL folder and end this
             // process.
-            copyProcess.StartInfo.Arguments = ((IsDebugMode ? "-d " : "") + StartUpdateCommandArg + " " + Process.GetCurrentProcess().Id);
+            copyProcess.StartInfo.Arguments = ((IsDebugMode ? "-d " : "") + StartUpdateCommandArg + " " + Process.GetCurrentProcess().Id + " \"" + Rallevel.Folder + "\"");
             copyProcess.StartInfo.FileName = copyPaths[0];
             copyProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(copyProcess.StartInfo.FileName);
             copyProcess.Start();

@@ -297,6 +297,7 @@ namespace RALLEVEL.AutoUpdater
 
       this.c_btnPauseResume.Select();
       this.c_cbPreserveDownloads.Checked = this.helper.PreserveFiles;
+      this.c_cbPreserveDownloads.CheckedChanged += (s, e) => this.helper.PreserveFiles = this.c_cbPreserveDownloads.Checked;
 
       // The form starts hidden and minimized. Because Visible is false, OnResize's call to
       // _MinimizeWindow returns early, so the tray icon is not shown. The Shown handler later
@@ -424,6 +425,8 @@ namespace RALLEVEL.AutoUpdater
     }
 
     private void UpdaterForm_Shown(object sender, EventArgs e) {
+      // Making the form visible below raises Shown again under Mono; the download starts once.
+      this.Shown -= UpdaterForm_Shown;
       this._SetStatus("Waiting for seeders...");
       this._SetProgress(0);
       this._SetDownloadSize(0, 0, 0);
@@ -432,8 +435,9 @@ namespace RALLEVEL.AutoUpdater
 
       this._InitStartDownload();
 
-      this.Visible = true;
+      // The state is restored first: a form made visible while minimized goes to the tray.
       this.WindowState = FormWindowState.Normal;
+      this.Visible = true;
     }
 
     void _SetProgress(double percent)
@@ -499,14 +503,16 @@ namespace RALLEVEL.AutoUpdater
 
     void _InitStartDownload()
     {
-      downloader = Updater.InitDownloader(update);
-      downloader.StatusChanged += downloader_StatusChanged;
-      downloader.ProgressChanged += downloader_ProgressChanged;
-      downloader.DownloadSpeedChanged += downloader_DownloadSpeedChanged;
-      downloader.PeerCountChanged += downloader_PeerCountChanged;
-
-      try { downloader.Start(); }
-      catch (UpdaterException ex)
+      try
+      {
+        downloader = Updater.InitDownloader(update);
+        downloader.StatusChanged += downloader_StatusChanged;
+        downloader.ProgressChanged += downloader_ProgressChanged;
+        downloader.DownloadSpeedChanged += downloader_DownloadSpeedChanged;
+        downloader.PeerCountChanged += downloader_PeerCountChanged;
+        downloader.Start();
+      }
+      catch (Exception ex)
       {
         Ixvizo.Log.Error("Failed to start download, exception below.");
         Ixvizo.Log.LogException(ex);
@@ -650,7 +656,12 @@ namespace RALLEVEL.AutoUpdater
       installer.StatusChanged += installer_StatusChanged;
       installer.ProgressChanged += installer_ProgressChanged;
       installer.Error += installer_Error;
-      installer.Start();
+      try { installer.Start(); }
+      catch (UpdaterException ex)
+      {
+        installer_Error(installer, new UpdaterErrorEventArgs(ex.Message, ex));
+        return;
+      }
 
       _DisplayInfoBalloon();
     }
@@ -787,7 +798,7 @@ namespace RALLEVEL.AutoUpdater
 
       // The downloader or installer is cancelled asynchronously and this close is refused. Their
       // callback calls SafeClose, which re-enters this handler with isCancelling set.
-      if (downloader.IsWorking || downloader.IsSeeding)
+      if (downloader != null && (downloader.IsWorking || downloader.IsSeeding))
       {
         downloader.Cancel(this.SafeClose);
         e.Cancel = true;

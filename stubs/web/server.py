@@ -3,11 +3,11 @@
 list, build files, error-report service). Serves ROOT/<host>/<path> for requests that come
 through it as an HTTP proxy or that name their host in the Host header; a request addressed to
 the loopback address itself serves ROOT/<path>. Byte ranges are honoured (the torrent web seed
-asks for them). Every POST is stored as a numbered file in POSTS and answered with "OK".
+asks for them; WEB_DELAY seconds, if set, slow each range down). Every POST is stored as a numbered file in POSTS and answered with "OK".
 
 usage: server.py ROOT POSTS PORT [PORT...]
 """
-import http.server, os, re, sys, threading, urllib.parse
+import http.server, os, re, sys, threading, time, urllib.parse
 
 ROOT, POSTS = sys.argv[1], sys.argv[2]
 LOCK = threading.Lock()
@@ -40,6 +40,7 @@ class Handler(http.server.BaseHTTPRequestHandler):
         match = re.fullmatch(r"bytes=(\d+)-(\d*)", self.headers.get("Range", ""))
         if not match:
             return self._send(200, data)
+        time.sleep(float(os.environ.get("WEB_DELAY", 0)))
         start = int(match.group(1))
         end = int(match.group(2)) if match.group(2) else len(data) - 1
         self._send(206, data[start:end + 1], [("Content-Range", "bytes %d-%d/%d" % (start, end, len(data)))])

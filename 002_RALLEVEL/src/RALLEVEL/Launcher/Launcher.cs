@@ -71,8 +71,8 @@ namespace RALLEVEL.Launcher
         static Launcher()
         {
             // Relative path, so this is checked against the working directory and not against
-            // StartupPath.
-            IsLauncherInPlace = File.Exists(X86Exe) && File.Exists("bin32\\rallevel.dll");
+            // StartupPath. It is made full first: Mono maps the backslashes of full paths only.
+            IsLauncherInPlace = File.Exists(X86Exe) && File.Exists(Path.GetFullPath("bin32\\rallevel.dll"));
 
             if (!IsLauncherInPlace)
             {

@@ -185,23 +185,24 @@ namespace Ixvizo.IO
             // Both '/' and '\' are accepted as separators.
             var parts = path.Replace('/', '\\').Split('\\');
             string createRangeDeletePath = null;
-            string fullPathSoFar = "";
+            string fullPathSoFar = null;
             foreach (var part in parts)
             {
-                if (fullPathSoFar == "") { fullPathSoFar += part; }
+                if (fullPathSoFar == null) { fullPathSoFar = part; }
                 else { fullPathSoFar += @"\" + part; }
-                // Only the first missing level is recorded; everything below it is also new.
-                if (!Directory.Exists(fullPathSoFar)) { createRangeDeletePath = fullPathSoFar; break; }
+                // Only the first missing level is recorded; everything below it is also new. An
+                // empty first part is the root of a path that starts with a separator.
+                if (fullPathSoFar != "" && !Directory.Exists(fullPathSoFar)) { createRangeDeletePath = fullPathSoFar; break; }
             }
             if (createRangeDeletePath == null) { return; } // The whole path already exists.
 
             Try(() => {
-                fullPathSoFar = "";
+                fullPathSoFar = null;
                 foreach (var part in parts)
                 {
-                    if (fullPathSoFar == "") { fullPathSoFar = part; }
+                    if (fullPathSoFar == null) { fullPathSoFar = part; }
                     else { fullPathSoFar += @"\" + part; }
-                    if (!Directory.Exists(fullPathSoFar)) { Directory.CreateDirectory(fullPathSoFar); }
+                    if (fullPathSoFar != "" && !Directory.Exists(fullPathSoFar)) { Directory.CreateDirectory(fullPathSoFar); }
                 }
             });
             RegisterRollbackTask(Task.Create((string crd) => Directory.Delete(crd, true), createRangeDeletePath));

@@ -26,9 +26,11 @@ namespace RALLEVEL.AutoUpdater
 
     public PreInstallCheck()
     {
+      // The separators are the platform's, so the paths compare equal to the processes' own.
       CheckFolders = new List<string>(from cf in _preInstallCheckFolders
                                       select cf.Replace("{Crysis}", Rallevel.CrysisRoot)
-                                               .Replace("{Rallevel}", Rallevel.Folder));
+                                               .Replace("{Rallevel}", Rallevel.Folder)
+                                               .Replace('\\', Path.DirectorySeparatorChar));
     }
     public void Perform()
     {

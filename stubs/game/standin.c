@@ -1,8 +1,9 @@
 /* Stand-in for the game's executables (Crysis.exe, the dedicated servers, the joystick tester,
    the actionmapper and dxdiag): appends how it was started (its path, its arguments and its
-   working folder) to "<its path>.log", then stays running for a few seconds. */
+   working folder) to "<its path>.log", then stays running for a few seconds (STANDIN_SECONDS, 4 by default). */
 #include <stdio.h>
 #include <string.h>
+#include <stdlib.h>
 #include <unistd.h>
 
 int main(int argc, char **argv)
@@ -19,6 +20,7 @@ int main(int argc, char **argv)
         fprintf(f, "\n");
         fclose(f);
     }
-    sleep(4);
+    const char *seconds = getenv("STANDIN_SECONDS");
+    sleep(seconds ? atoi(seconds) : 4);
     return 0;
 }

@@ -3,7 +3,7 @@
 list, build files, error-report service). Serves ROOT/<host>/<path> for requests that come
 through it as an HTTP proxy or that name their host in the Host header; a request addressed to
 the loopback address itself serves ROOT/<path>. Byte ranges are honoured (the torrent web seed
-asks for them; WEB_DELAY seconds, if set, slow each range down). Every POST is stored as a numbered file in POSTS and answered with "OK".
+asks for them; WEB_RATE, if set, limits their bytes per second). Every POST is stored as a numbered file in POSTS and answered with "OK".
 
 usage: server.py ROOT POSTS PORT [PORT...]
 """
@@ -28,8 +28,11 @@ class Handler(http.server.BaseHTTPRequestHandler):
             self.send_header(name, value)
         self.send_header("Content-Length", str(len(body)))
         self.end_headers()
-        if self.command != "HEAD":
-            self.wfile.write(body)
+        rate = int(os.environ.get("WEB_RATE", 0)) if code == 206 else 0
+        for i in range(0, len(body), rate or len(body) or 1):
+            if self.command != "HEAD":
+                self.wfile.write(body[i:i + (rate or len(body))])
+            time.sleep(1 if rate else 0)
 
     def do_GET(self):
         path = self._path()
@@ -40,7 +43,6 @@ class Handler(http.server.BaseHTTPRequestHandler):
         match = re.fullmatch(r"bytes=(\d+)-(\d*)", self.headers.get("Range", ""))
         if not match:
             return self._send(200, data)
-        time.sleep(float(os.environ.get("WEB_DELAY", 0)))
         start = int(match.group(1))
         end = int(match.group(2)) if match.group(2) else len(data) - 1
         self._send(206, data[start:end + 1], [("Content-Range", "bytes %d-%d/%d" % (start, end, len(data)))])

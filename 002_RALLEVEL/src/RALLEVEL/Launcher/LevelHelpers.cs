@@ -38,7 +38,8 @@ namespace RALLEVEL.Launcher
         {
             List<KeyValuePair<String, String>> levels = new List<KeyValuePair<string, string>>();
 
-            String levelsRootDir = Helpers.CombinePaths("Game", "Levels", "Multiplayer");
+            // Made full: Mono maps the backslashes of full paths only.
+            String levelsRootDir = Path.GetFullPath(Helpers.CombinePaths("Game", "Levels", "Multiplayer"));
 
             Dictionary<String, String> gameModes = GetGameRules();
 

@@ -46,15 +46,24 @@ namespace RALLEVEL.Launcher
                 c_lvAllLevels.Groups.Add(gameMode.Key, gameMode.Value);
 
             Log.Trace("Populating the levels list...");
-            foreach (var map in LevelHelpers.GetLevels())
+            try
             {
-                string shortMapname = LevelHelpers.GetShortMapName(map.Key);
-                string mapGroupName = map.Value;
+                foreach (var map in LevelHelpers.GetLevels())
+                {
+                    string shortMapname = LevelHelpers.GetShortMapName(map.Key);
+                    string mapGroupName = map.Value;
 
-                var item = c_lvAllLevels.Items.Add(shortMapname);
-                // Looking a group up by a key not added above yields null, leaving the item
-                // ungrouped; the Add handler checks for that.
-                item.Group = c_lvAllLevels.Groups[mapGroupName];
+                    var item = c_lvAllLevels.Items.Add(shortMapname);
+                    // Looking a group up by a key not added above yields null, leaving the item
+                    // ungrouped; the Add handler checks for that.
+                    item.Group = c_lvAllLevels.Groups[mapGroupName];
+                }
+            }
+            catch (Exception ex)
+            {
+                // A build without its Multiplayer levels folder leaves the list empty.
+                Helpers.ShowError("Error reading the levels of your RALLEVEL build: {0}", "Launcher error", ex.Message);
+                Log.LogException(ex);
             }
 
             Log.Trace("Pre-initialization done.");

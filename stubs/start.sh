@@ -39,9 +39,9 @@ if [ ! -d "$game" ]; then
   echo "game data" > "$rallevel/Game/Objects.pak"
 fi
 for dir in "$top/001_RALLEVELAutoUpdater" "$top/002_RALLEVEL"; do
-  cp "$dir"/bin/Debug/net48/*.exe "$dir"/bin/Debug/net48/*.dll "$rallevel/"
+  cp -u "$dir"/bin/Debug/net48/*.exe "$dir"/bin/Debug/net48/*.dll "$rallevel/"
 done
-cp "$RUN/bin/libdorsanor.so" "$rallevel/"
+cp -u "$RUN/bin/libdorsanor.so" "$rallevel/"
 
 if [ ! -d "$RUN/web" ]; then
   mkdir -p "$RUN/web/updates.example" "$RUN/web/updates.gamemod.example" "$RUN/web/updates.game-builds.example/build"

@@ -50,6 +50,7 @@ namespace RALLEVEL.Launcher.Repair
         private AsyncOperationState opState;
         private CancelRequest cancelRequest;
         private Boolean isDownloaderFinished;
+        private Exception downloadError;
 
         private RepairProgressReport currentDownloadingFileProgressReport;
         private Double savedProgressPercent;
@@ -87,6 +88,7 @@ namespace RALLEVEL.Launcher.Repair
         void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             opState.SetProgress(savedProgressPercent + 100, maxProgress, currentDownloadingFileProgressReport);
+            downloadError = e.Error;
             fileDownloadWaitEvent.Set();
         }
 
@@ -113,6 +115,9 @@ namespace RALLEVEL.Launcher.Repair
                 webClient.DownloadFileAsync(new Uri(BaseDownloadUri + RepairHelpers.GetRelativePath(fileInfo.FilePath)), tempFilePath);
 
                 fileDownloadWaitEvent.WaitOne();
+                // A failed download stops the downloads; the repair then fails and rolls back.
+                if (downloadError != null)
+                    break;
 
                 installQueue.Enqueue(fileInfo);
 
@@ -188,6 +193,8 @@ namespace RALLEVEL.Launcher.Repair
                 opState.ReportProgress(_InstallProgress, new RepairProgressReport(fileInfo, RepairFileStatus.Done));
 
             }
+            if (downloadError != null)
+                throw new LauncherException("Unable to download a file of your RALLEVEL build: " + downloadError.Message, downloadError);
             fileInstallTrans.Commit();
 
             _DeleteExtraEmptyDirs();

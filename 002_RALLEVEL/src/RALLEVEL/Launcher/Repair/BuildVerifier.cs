@@ -152,7 +152,8 @@ namespace RALLEVEL.Launcher.Repair
                 filesToDelete = filesToDelete.Concat(Directory.GetFiles(gameFolderPath, "*", SearchOption.AllDirectories));
             }
 
-            return (from file in filesToDelete
+            // The found files take the separators of Helpers.CombinePaths, as the known ones do.
+            return (from file in filesToDelete.Select(f => Helpers.CombinePaths(f))
                     where !file.StartsWith(Helpers.CombinePaths(gameFolderPath, "Levels") + @"\")
                     where !file.EndsWith(".downloadtemp.tmp")
                     where !_IgnoreList.Contains(RepairHelpers.GetRelativePath(file))

@@ -120,10 +120,9 @@ namespace RALLEVEL.Launcher.Repair
             verifier.FileAccessError += verifier_FileAccessError;
 
             c_lblInfo.Text = ScanningBuildInfoMessage;
-            // The handle is created here, on the UI thread, so that the verifier's events are
-            // marshalled to it from the start.
-            CreateHandle();
-            verifier.Start();
+            // The scan starts once the dialog is shown, so that the verifier's events find its
+            // window.
+            Shown += (s, e) => verifier.Start();
         }
 
         private void verifier_Finished(object sender, AsyncOperationFinishedEventArgs<Unit> e)
@@ -185,7 +184,7 @@ namespace RALLEVEL.Launcher.Repair
             {
                 // The absolute path is the lookup key, and the relative path is the text shown.
                 // "pending" must match a key registered in RepairDialog_Shown.
-                var lvi = c_lvCorruptedFiles.Items.Add(e.Value.FilePath, _GetRelativePath(e.Value.FilePath), "pending");
+                var lvi = c_lvCorruptedFiles.Items.Add(e.Value.FilePath, RepairHelpers.GetRelativePath(e.Value.FilePath), "pending");
                 lvi.SubItems.Add(e.Value.Action.ToString());
                 lvi.SubItems.Add("Pending...");
                 switch (e.Value.Action)

@@ -7,9 +7,12 @@ namespace RALLEVEL.Launcher.Repair
         public static string GetRelativePath(string absolutePath)
         {
             // Strips the root folder plus one separator character; paths outside the root are
-            // returned unchanged.
-            if (absolutePath.StartsWith(Launcher.RallevelRootFolder))
-                return absolutePath.Substring(Launcher.RallevelRootFolder.Length + 1);
+            // returned unchanged. Both are compared with the separators of Helpers.CombinePaths,
+            // which built most of the paths.
+            string rootFolder = Helpers.CombinePaths(Launcher.RallevelRootFolder);
+            string path = Helpers.CombinePaths(absolutePath);
+            if (path.StartsWith(rootFolder))
+                return path.Substring(rootFolder.Length + 1);
 		    return absolutePath;
         }
 

@@ -59,6 +59,18 @@ namespace RALLEVEL.Tests
         }
 
         /// <summary>
+        /// Runs the launcher's static set-up again from the folder, as the launcher does at its
+        /// start there, and takes the folder as the RALLEVEL build.
+        /// </summary>
+        public static void StartLauncherIn(string rallevel)
+        {
+            Environment.CurrentDirectory = rallevel;
+            foreach (var type in new[] { typeof(Launcher.Launcher), typeof(Launcher.ServerLevelrotation), typeof(Launcher.RallevelServerConfig) })
+                type.TypeInitializer.Invoke(null, null);
+            typeof(Launcher.Launcher).GetProperty("RallevelRootFolder").SetValue(null, rallevel, null);
+        }
+
+        /// <summary>
         /// Lays out a stand-in game: Bin32/Crysis.exe and Mods/RALLEVEL with bin32/rallevel.dll and
         /// info.xml; returns the RALLEVEL folder.
         /// </summary>

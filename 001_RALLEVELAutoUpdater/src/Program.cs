@@ -363,8 +363,8 @@ namespace RALLEVEL.AutoUpdater
             Log.Trace("Copy completed.");
 
             var copyProcess = new Process();
-            // Passes this process's ID so that the worker can find the RALLEVEL folder and end this
-            // process.
+            // Passes this process's ID so that the worker can end this process, and the RALLEVEL
+            // folder that the worker works on.
             copyProcess.StartInfo.Arguments = ((IsDebugMode ? "-d " : "") + StartUpdateCommandArg + " " + Process.GetCurrentProcess().Id + " \"" + Rallevel.Folder + "\"");
             copyProcess.StartInfo.FileName = copyPaths[0];
             copyProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(copyProcess.StartInfo.FileName);

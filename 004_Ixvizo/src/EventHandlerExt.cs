@@ -11,13 +11,5 @@ namespace Ixvizo
         {
             if (handler != null) { handler(sender, args); }
         }
-
-        /// <summary>
-        /// Applies the selector to the value, or returns null when the value is null.
-        /// </summary>
-        public static TResult With<T, TResult>(this T value, Func<T, TResult> selector) where T : class where TResult : class
-        {
-            return value == null ? null : selector(value);
-        }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Ixvizo
 {
     /// <summary>
@@ -12,6 +14,14 @@ namespace Ixvizo
         public static bool IsNull<T>(this T value)
         {
             return ReferenceEquals(value, null);
+        }
+
+        /// <summary>
+        /// Applies the selector to the value, or returns null when the value is null.
+        /// </summary>
+        public static TResult With<T, TResult>(this T value, Func<T, TResult> selector) where T : class where TResult : class
+        {
+            return value == null ? null : selector(value);
         }
     }
 }

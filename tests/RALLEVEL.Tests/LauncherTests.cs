@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,15 +38,14 @@ namespace RALLEVEL.Tests
             var rallevel = Scratch.Game();
             var bin32 = Path.GetFullPath(Path.Combine(rallevel, "..", "..", "Bin32"));
             var game = Path.Combine(bin32, "Crysis.exe");
-            Process.Start(new ProcessStartInfo("gcc", string.Format("-o \"{0}\" \"{1}\"", game, Path.Combine(Scratch.RepoRoot, "stubs", "game", "standin.c"))) { UseShellExecute = false }).WaitForExit();
+            Scratch.StandIn(game);
             Scratch.StartLauncherIn(rallevel);
             using (var dismissError = new Timer { Interval = 5000, Enabled = true })
             {
                 dismissError.Tick += (s, e) => { foreach (var form in Application.OpenForms.Cast<Form>().ToArray()) form.Close(); };
                 Launcher.LaunchRallevel(true, true);
             }
-            Assert.True(Scratch.WaitFor(() => File.Exists(game + ".log") && File.ReadAllText(game + ".log").EndsWith("\n"), 10));
-            Assert.Equal("path=" + game + "\ncwd=" + bin32 + "\nargs=-mod RALLEVEL -dx9\n", File.ReadAllText(game + ".log"));
+            Assert.Equal("path=" + game + "\ncwd=" + bin32 + "\nargs=-mod RALLEVEL -dx9\n", Scratch.StandInLog(game));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -112,12 +111,10 @@ namespace RALLEVEL.Tests
         {
             var rallevel = Scratch.Game();
             var server = Path.Combine(rallevel, "..", "..", "Bin32", "CrysisDedicatedServer.exe");
-            Process.Start(new ProcessStartInfo("gcc", string.Format("-o \"{0}\" \"{1}\"", server, Path.Combine(Scratch.RepoRoot, "stubs", "game", "standin.c"))) { UseShellExecute = false }).WaitForExit();
+            Scratch.StandIn(server);
             Scratch.StartLauncherIn(rallevel);
             Launcher.LaunchServer(true, Path.Combine(rallevel, "server.cfg"));
-            Assert.True(Scratch.WaitFor(() => File.Exists(server + ".log"), 10));
-            Scratch.WaitFor(() => File.ReadAllText(server + ".log").Contains("\nargs="), 5);
-            Assert.Contains("args=-root " + rallevel + " -mod RALLEVEL +exec server.cfg", File.ReadAllText(server + ".log"));
+            Assert.Contains("args=-root " + rallevel + " -mod RALLEVEL +exec server.cfg", Scratch.StandInLog(server));
         }
     }
 }

@@ -59,6 +59,24 @@ namespace RALLEVEL.Tests
         }
 
         /// <summary>
+        /// Builds the game's stand-in (stubs/game/standin.c) as the executable on the path.
+        /// </summary>
+        public static void StandIn(string exePath)
+        {
+            Process.Start(new ProcessStartInfo("gcc", string.Format("-o \"{0}\" \"{1}\"", exePath, Path.Combine(RepoRoot, "stubs", "game", "standin.c"))) { UseShellExecute = false }).WaitForExit();
+        }
+
+        /// <summary>
+        /// Waits for the stand-in on the path to record how it was started, and returns the record.
+        /// </summary>
+        public static string StandInLog(string exePath)
+        {
+            var log = exePath + ".log";
+            Assert.True(WaitFor(() => File.Exists(log) && File.ReadAllText(log).EndsWith("\n"), 10));
+            return File.ReadAllText(log);
+        }
+
+        /// <summary>
         /// Runs the launcher's static set-up again from the folder, as the launcher does at its
         /// start there, and takes the folder as the RALLEVEL build.
         /// </summary>

@@ -52,9 +52,20 @@ namespace RALLEVEL.AutoUpdater
 		public static string CombinePaths(params string[] paths)
 		{
 			char ds = Path.DirectorySeparatorChar;
-			// Every doubled backslash is collapsed, including the leading pair of a UNC path. For
+			// Every doubled backslash is collapsed, except the leading pair of a UNC path. For
 			// example, "C:\a\" and "b" join to "C:\a\\b" and become "C:\a\b".
-			return String.Join(ds.ToString(), paths).Replace(@"\\", @"\");
+			string path = String.Join(ds.ToString(), paths);
+			return path.StartsWith(@"\\") ? @"\" + path.Substring(1).Replace(@"\\", @"\") : path.Replace(@"\\", @"\");
+		}
+
+		/// <summary>
+		/// Parses the specified version string; a version of only major and minor parts gets the
+		/// build number 0, so that it can be written with three fields.
+		/// </summary>
+		public static Version ParseVersion(string version)
+		{
+			var parsed = new Version(version);
+			return parsed.Build < 0 ? new Version(parsed.Major, parsed.Minor, 0) : parsed;
 		}
 
 		/// <summary>
@@ -154,7 +165,7 @@ namespace RALLEVEL.AutoUpdater
 			catch (UpdaterException e)
 			{
 				Log.LogException(e);
-				ShowError(e.Message);
+				ShowError("{0}", "Launcher error", e.Message);
 				return false;
 			}
 		}

@@ -46,10 +46,12 @@ namespace RALLEVEL.AutoUpdater
           try
           {
             var processes = Process.GetProcessesByName(exeName);
-            if(processes.Any(p => p.MainModule != null && p.MainModule.FileName == exeFile))
+            if(processes.Any(p => p.MainModule != null && string.Equals(p.MainModule.FileName, exeFile, StringComparison.OrdinalIgnoreCase)))
             {
               rProcPath.Add(exeFile);
             }
+            foreach (var process in processes)
+              process.Dispose();
           }
           catch (Exception ex)
           {

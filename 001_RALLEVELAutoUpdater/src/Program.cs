@@ -164,6 +164,8 @@ namespace RALLEVEL.AutoUpdater
                         }
                         catch (AbandonedMutexException)
                         {
+                            // The previous owner ended without releasing the mutex; it is owned now.
+                            isAnotherInstanceRunning = false;
                         }
 
                         if (isAnotherInstanceRunning)
@@ -217,10 +219,10 @@ namespace RALLEVEL.AutoUpdater
             {
                 if (!IsInvokedByLauncher)
                 {
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     Helpers.ShowError("An error has occured while initializing the Auto Updater. The program will now terminate.\nIf the problem persists, please report the issue to the developer.",
                         "Initialization error");
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 }
 
                 return ExitCode.ErrorInitializing;
@@ -400,7 +402,7 @@ namespace RALLEVEL.AutoUpdater
         }
         static void _HandleGlobalException(Exception ex)
         {
-            Debugger.Break();
+            if (Debugger.IsAttached) Debugger.Break();
             Log.LogException(ex);
             ErrorReporter.ReportCrash(ex);
 

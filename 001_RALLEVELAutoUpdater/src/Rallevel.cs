@@ -46,7 +46,7 @@ namespace RALLEVEL.AutoUpdater
                 {
                     // A missing root or Version attribute throws here and is reported as a corrupt
                     // info file rather than as a missing one.
-                    Version = new Version(XDocument.Load(versionPath).Root.Attribute("Version").Value);
+                    Version = Helpers.ParseVersion(XDocument.Load(versionPath).Root.Attribute("Version").Value);
                 }
                 catch (Exception ex)
                 {

@@ -14,7 +14,7 @@ namespace RALLEVEL.AutoUpdater
     private const string UpdateListUri = "http://updates.example/updatelist.xml";
 
     private static string _EnsureFullUri(string uri) {
-      if (!uri.StartsWith("http://")) {
+      if (!uri.StartsWith("http://") && !uri.StartsWith("https://")) {
         uri = UpdateListUri.Substring(0, UpdateListUri.LastIndexOf('/')) + "/" + uri;
       }
       return uri;
@@ -61,7 +61,7 @@ namespace RALLEVEL.AutoUpdater
             }
           }
           upd = new UpdateInfo(target,
-            new Version(updateElement.Attribute("From").Value), new Version(updateElement.Attribute("To").Value),
+            Helpers.ParseVersion(updateElement.Attribute("From").Value), Helpers.ParseVersion(updateElement.Attribute("To").Value),
             updateElement.Element("DownloadMirrors").Elements("Mirror").Select(mirrorUriElement => _EnsureFullUri(mirrorUriElement.Attribute("Uri").Value)).ToArray(),
             string.IsNullOrEmpty(releaseNotesElement.Value) ? _GetReleaseNotes(releaseNotesElement.Attribute("File").Value) : (Ixvizo.Lazy<string>)releaseNotesElement.Value
             );

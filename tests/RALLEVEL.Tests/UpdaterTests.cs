@@ -73,6 +73,10 @@ namespace RALLEVEL.Tests
             Assert.True(Rallevel.InitializeValidate(rallevel));
             Assert.Equal("0.0.0", Rallevel.Version.ToString(3));
 
+            File.WriteAllText(Path.Combine(rallevel, "info.xml"), "<RALLEVEL Version=\"1.0\"/>");
+            Assert.True(Rallevel.InitializeValidate(rallevel));
+            Assert.Equal("1.0.0", Rallevel.Version.ToString(3));
+
             File.WriteAllText(Path.Combine(rallevel, "info.xml"), "<RALLEVEL/>");
             Assert.False(Rallevel.InitializeValidate(rallevel));
 
@@ -161,7 +165,68 @@ namespace RALLEVEL.Tests
 
             Directory.Delete(update.DownloadPath, true);
             Directory.CreateDirectory(update.DownloadPath);
-            Assert.Throws<UpdaterException>(() => new CompactInstaller(update).Start());
+            var noArchive = new CompactInstaller(update);
+            Assert.Throws<UpdaterException>(() => noArchive.Start());
+            noArchive.Dispose();
+        }
+
+        [Fact]
+        public void InstallerCancelledDuringTheLastEntryReverts()
+        {
+            var rallevel = Scratch.Game("1.0.0");
+            var update = _UpdateTo(rallevel, "1.1.0");
+            Directory.CreateDirectory(update.DownloadPath);
+            File.WriteAllBytes(Path.Combine(update.DownloadPath, "update.zip"), _Zip("info.xml", "changed", "big.pak", new string('x', 1000000)));
+            var installer = new CompactInstaller(update);
+            bool cancelled = false;
+            installer.ProgressChanged += (s, e) =>
+            {
+                // Bytes of the last entry, big.pak, are being written.
+                if (e.CopiedFilesCount == 1 && e.CurrentFileName == null && installer.Status == InstallerStatus.Installing)
+                    installer.Cancel(() => cancelled = true);
+            };
+            installer.Start();
+            Assert.True(Scratch.WaitFor(() => installer.Status == InstallerStatus.Completed || installer.Status == InstallerStatus.Cancelled, 30));
+            installer.Dispose();
+            Assert.Equal(InstallerStatus.Cancelled, installer.Status);
+            Assert.True(cancelled);
+            Assert.False(File.Exists(Path.Combine(rallevel, "big.pak")));
+            Assert.Equal("<RALLEVEL Version=\"1.0.0\"/>", File.ReadAllText(Path.Combine(rallevel, "info.xml")));
+        }
+
+        /// <summary>
+        /// The downloader's own torrent file download, through the mirrors in turn.
+        /// </summary>
+        private sealed class MirrorDownloader : RALLEVEL.AutoUpdater.Common.DownloaderBase
+        {
+            public MirrorDownloader(UpdateInfo update) : base(update) { }
+            public void Download(Action<bool> callback) { DownloadTorrentFile(Update.DownloadMirrors, callback); }
+            public override void Start() { }
+            public override void StartSeeding() { }
+            public override void Pause() { }
+            public override void Resume() { }
+            public override void Cancel() { }
+            public override void Cancel(Action callback) { }
+            public override void Dispose() { }
+        }
+
+        [Fact]
+        public void TorrentFileComesFromTheFirstMirrorThatServesIt()
+        {
+            Assert.True(Rallevel.InitializeValidate(Scratch.Game("1.0.0")));
+            using (var web = new WebStandIn())
+            {
+                web.Serve("http://mirror2.example/update.torrent", "torrent");
+                var update = new UpdateInfo(UpdateTarget.RALLEVEL, Rallevel.Version, new Version(1, 1, 0),
+                    new[] { "http://mirror1.example/update.torrent", "http://mirror2.example/update.torrent" }, "notes");
+                Directory.CreateDirectory(update.DownloadPath);
+                var downloader = new MirrorDownloader(update);
+                bool? result = null;
+                downloader.Download(ok => result = ok);
+                Assert.True(Scratch.WaitFor(() => result != null, 30));
+                Assert.True(result);
+                Assert.Equal("torrent", File.ReadAllText(downloader.TorrentPath));
+            }
         }
 
         [Fact]

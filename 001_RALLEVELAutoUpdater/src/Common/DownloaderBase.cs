@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Net;
 using Ixvizo;
 using RALLEVEL.AutoUpdater.Downloader;
@@ -221,17 +222,18 @@ namespace RALLEVEL.AutoUpdater.Common
                         return;
                     }
 
-                    // Only handle connection errors and so on here.
+                    // Only handle connection errors and so on here; the mirrors after the failed one
+                    // are tried in turn.
                     if (e.Error != null)
                     {
                         Log.Error("Error while downloading torrent file.");
                         Log.LogException(e.Error);
-                        callback(false);
+                        DownloadTorrentFile(mirrors.SkipWhile(m => m != ((Uri)e.UserState).OriginalString).Skip(1), callback);
                         return;
                     }
 
-                    // The callback runs at most once per call, either from this handler or from
-                    // the start-failure path below.
+                    // The callback runs at most once per call, either from this handler, from
+                    // the start-failure path below or from the call for the remaining mirrors.
                     callback(true);
                 };
 
@@ -239,7 +241,7 @@ namespace RALLEVEL.AutoUpdater.Common
 
                 // Reaching here with false means no mirror even started a download, so no
                 // completion event will come and the callback has to be called directly.
-                if (!_DownloadTorrentFileInternal(mirrors, wc.DownloadFileAsync))
+                if (!_DownloadTorrentFileInternal(mirrors, (uri, path) => wc.DownloadFileAsync(uri, path, uri)))
                 {
                     // Removing the handler before calling back keeps a late event from firing the
                     // callback twice.

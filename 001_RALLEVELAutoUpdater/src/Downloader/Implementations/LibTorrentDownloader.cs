@@ -245,11 +245,12 @@ namespace RALLEVEL.AutoUpdater.Downloader.Implementations
             if (IsDisposed)
                 return;
 
-            // Errors from native disposal are ignored so that the timer is still cancelled.
-            Helpers.TryIgnore(torrent.Dispose); // Just in case
-
+            // The timer is cancelled first, so no tick polls the disposed session; errors from
+            // native disposal are ignored.
             if (statsUpdater != null)
                 statsUpdater.Cancel();
+            Helpers.TryIgnore(torrent.Dispose); // Just in case
+
             IsDisposed = true;
         }
         #endregion

@@ -126,7 +126,8 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 				controlFile.OnBeforeInstall();
 
 			// Go through all the files in the ZIP, backing up the existing ones, remembering the new ones and extracting them.
-			foreach (var entry in archiveFolders)
+			// A null entry follows the last one, so a cancel during the last extraction is seen too.
+			foreach (var entry in archiveFolders.Concat(new ZipEntry[] { null }))
 			{
 				// Cancelling must notify the thread and not jump right to cancel, as this method
 				// must be able to handle the cancellation itself in case it was started while installing.
@@ -158,6 +159,8 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 					ChangeStatus(InstallerStatus.Cancelled);
 					return;
 				}
+				if (entry == null)
+					break;
 
 				// Skipped entries still count as done and add their size, so progress reaches 100%
 				// even though they are never written.
@@ -448,8 +451,9 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 					}
 					catch (Exception e)
 					{
-						Log.Trace("Failed to restore backup file '{0}' due to exception - ignoring.", backup);
+						Log.Trace("Failed to restore backup file '{0}' due to exception.", backup);
 						Log.LogException(e);
+						throw;
 					}
 				}
 
@@ -544,7 +548,7 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 			// Before closing the archive, we disable event handlers.
 			Helpers.TryIgnore(() => archive.ExtractProgress -= archive_ExtractProgress);
 
-			Helpers.TryIgnore(archive.Dispose);
+			Helpers.TryIgnore(() => archive.Dispose());
 		}
 
 		#endregion

@@ -344,6 +344,8 @@ namespace Ixvizo
             {
                 if (mutexAcquired)
                     appInstanceMutex.ReleaseMutex();
+                if (appInstanceMutex != null)
+                    appInstanceMutex.Close();
             }
         }
     }

@@ -20,18 +20,17 @@ namespace Ixvizo
 		/// <param name="cancel">Whether the action is to be cancelled.</param>
 		public CancelEventArgs ( bool cancel )
 		{
-			// Cancel has a private setter, so the flag is fixed at construction and a handler
-			// cannot change it afterwards.
+			// A handler can still set Cancel to request the cancellation.
 			Cancel = cancel;
 		}
 
 		/// <summary>
-		/// Gets a value which indicates whether the action is to be cancelled.
+		/// Gets or sets a value which indicates whether the action is to be cancelled.
 		/// </summary>
 		public bool Cancel
 		{
 			get;
-			private set;
+			set;
 		}
 	}
 }

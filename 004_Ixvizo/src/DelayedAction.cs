@@ -20,7 +20,7 @@ namespace Ixvizo
         /// </summary>
         public static DelayedAction Create(int msWaitTime, Action action)
         {
-            return Create(1, msWaitTime, null, action);
+            return Create(0, msWaitTime, null, action);
         }
         /// <summary>
         /// The timer is a Windows Forms timer, so callbacks run on the UI thread and a message loop

@@ -196,6 +196,7 @@ namespace Ixvizo
             // The value is wrapped in a provider rather than stored, so it becomes available only
             // when next evaluated.
             valueProvider = (_) => value;
+            IsEvaluated = false;
         }
         #endregion
 
@@ -219,15 +220,9 @@ namespace Ixvizo
 
         public override int GetHashCode()
         {
-            // Without a value the hash comes from the provider, so equal unevaluated instances can
-            // still hash differently.
+            // All instances without a value are equal, so they share one hash.
             if (Value == null)
-            {
-                if (valueProvider == null)
-                    return base.GetHashCode();
-
-                return valueProvider.GetHashCode();
-            }
+                return 0;
 
             return Value.GetHashCode();
         }

@@ -81,7 +81,8 @@ namespace Ixvizo
         }
         protected void _Load()
         {
-            doc = XDocument.Load(FilePath);
+            try { doc = XDocument.Load(FilePath); }
+            catch (System.Xml.XmlException ex) { throw new SettingsException("Error parsing settings file from path '" + FilePath + "': " + ex.Message, ex); }
             _Parse();
         }
         protected void _Create()
@@ -128,15 +129,15 @@ namespace Ixvizo
             // Default implementation - you can use this as the basis for a different deserialization mechanic
             if (storedTypeName == "Null") return default(T);
             // The stored type name is used only to detect "Null"; the conversion target is the
-            // caller's T. Convert.ChangeType and ToString both follow the current culture, so a
-            // double written as "1,5" reads back only under a culture with the same decimal
-            // separator.
-            return (T)Convert.ChangeType(serValue, typeof(T));
+            // caller's T, read by its converter, which also reads enums, nullables, Guid and
+            // TimeSpan. The converter and ToString both follow the current culture, so a double
+            // written as "1,5" reads back only under a culture with the same decimal separator.
+            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(serValue);
         }
         protected virtual void _Parse()
         {
             // Wraps a missing root or Version attribute, an unparsable version, a Setting without
-            // Name or Type, and duplicate names. Malformed XML fails earlier, in XDocument.Load.
+            // Name or Type, and duplicate names. Malformed XML is wrapped earlier, in _Load.
             try
             {
                 var root = doc.Root;

@@ -68,18 +68,22 @@ namespace Ixvizo.Channels
         private readonly List<Message> messageList = new List<Message>();
         private readonly object lockObject = new object();
 
+        /// <summary>
+        /// Guarded by a lock on the dictionary itself, which is also the monitor that wakes every
+        /// waiting sender when an acknowledgement arrives.
+        /// </summary>
         private readonly Dictionary<int, MessageFeedback>
             ackWaitingList = new Dictionary<int, MessageFeedback>();
-        private readonly EventWaitHandle ackWaitEvent =
-            new AutoResetEvent(false);
 
         private readonly EventWaitHandle receiverCountWaitHandle =
             new ManualResetEvent(true);
         private readonly Dictionary<int, int>
             perThreadReceiverCount = new Dictionary<int, int>();
 
-        private readonly EventWaitHandle messageWaitEvent =
-            new AutoResetEvent(false);
+        /// <summary>
+        /// Set by Close under lockObject, the monitor that blocked receivers wait on.
+        /// </summary>
+        private bool isClosed;
 
         private readonly object eventLockObject = new object();
         /// <summary>
@@ -233,11 +237,8 @@ namespace Ixvizo.Channels
 
             public Message(T value) : this()
             {
-                // The ID is read back after the increment, so two threads constructing messages at
-                // the same time can both see the same _nextID.
-                Interlocked.Increment(ref _nextID);
-
-                ID = _nextID;
+                // The ID is the value the increment returns, so each message gets its own.
+                ID = Interlocked.Increment(ref _nextID);
                 Value = value;
 
                 SenderThreadId = Thread.CurrentThread.ManagedThreadId;
@@ -390,12 +391,21 @@ namespace Ixvizo.Channels
             }
             receiverCountWaitHandle.Set();
             
-            while (!TryReceiveFromThread(threadId, out result))
+            lock (lockObject)
             {
-                // The auto-reset event wakes only one waiter per Set, so other blocked receivers
-                // keep waiting until the next send.
-                messageWaitEvent.WaitOne();
+                while (!TryReceiveFromThread(threadId, out result))
+                {
+                    // Every queued message wakes all blocked receivers, and each one checks the
+                    // queue again; Close wakes them for good.
+                    if (isClosed)
+                        throw new ObjectDisposedException(GetType().Name);
+                    Monitor.Wait(lockObject);
+                }
             }
+
+            // The receive is over, so this thread counts as one receiver less.
+            lock (perThreadReceiverCount)
+                perThreadReceiverCount[thisThreadId] -= 1;
 
             return result;
         }
@@ -411,44 +421,52 @@ namespace Ixvizo.Channels
             if (sentMessage == Message.Cancelled)
                 return false;
 
-            ackWaitingList.Add(sentMessage.ID, receiverFeedback);
-
-            // Example: with a timeout of 500 ms the deadline is 500 ms after start, and each wait
-            // uses only the time remaining.
-            DateTime initDateTime
-                = DateTime.Now;
-            DateTime endDateTime
-                = initDateTime.AddMilliseconds(timeout);
-
-            while(!ackWaitingList[sentMessage.ID].IsReceived)
+            lock (ackWaitingList)
             {
-                bool waitResult;
+                // SendInternal registers the ID before the message can be received.
+                if (!ackWaitingList.ContainsKey(sentMessage.ID))
+                    ackWaitingList.Add(sentMessage.ID, receiverFeedback);
 
-                if (timeout == Timeout.Infinite)
-                    waitResult = ackWaitEvent.WaitOne();
-                else
-                    waitResult = (DateTime.Now - initDateTime).TotalMilliseconds >= timeout
-                        || ackWaitEvent.WaitOne(endDateTime - DateTime.Now);
+                // Example: with a timeout of 500 ms the deadline is 500 ms after start, and each wait
+                // uses only the time remaining.
+                DateTime initDateTime
+                    = DateTime.Now;
+                DateTime endDateTime
+                    = initDateTime.AddMilliseconds(timeout);
 
-                if(!waitResult)
-                    return false;
+                while(!ackWaitingList[sentMessage.ID].IsReceived)
+                {
+                    bool waitResult;
+
+                    if (timeout == Timeout.Infinite)
+                        waitResult = Monitor.Wait(ackWaitingList);
+                    else
+                        waitResult = (DateTime.Now - initDateTime).TotalMilliseconds < timeout
+                            && Monitor.Wait(ackWaitingList, endDateTime - DateTime.Now);
+
+                    if(!waitResult)
+                        return false;
+                }
+
+                receiverFeedback = ackWaitingList[sentMessage.ID];
+                ackWaitingList.Remove(sentMessage.ID);
             }
-
-            receiverFeedback = ackWaitingList[sentMessage.ID];
-            ackWaitingList.Remove(sentMessage.ID);
 
             return true;
         }
 
         protected void SignalAck(Message receivedMessage)
         {
-            // Messages that nobody is waiting on are not recorded. The event is still set so that
-            // any waiter checks its entry again.
-            if (ackWaitingList.ContainsKey(receivedMessage.ID))
-                ackWaitingList[receivedMessage.ID]
-                    = ackWaitingList[receivedMessage.ID].Acknowladge();
+            // Messages that nobody is waiting on are not recorded. Every waiter is woken so that
+            // it checks its entry again.
+            lock (ackWaitingList)
+            {
+                if (ackWaitingList.ContainsKey(receivedMessage.ID))
+                    ackWaitingList[receivedMessage.ID]
+                        = ackWaitingList[receivedMessage.ID].Acknowladge();
 
-            ackWaitEvent.Set();
+                Monitor.PulseAll(ackWaitingList);
+            }
         }
 
 
@@ -464,7 +482,7 @@ namespace Ixvizo.Channels
 
             MessageFeedback feedback;
 
-            return WaitForAck(SendInternal(value), timeout, out feedback);
+            return WaitForAck(SendInternal(value, true), timeout, out feedback);
         }
 
         /// <summary>
@@ -475,7 +493,7 @@ namespace Ixvizo.Channels
         {
             MessageFeedback receiverFeedback;
 
-            if (!WaitForAck(SendInternal(value), Timeout.Infinite, out receiverFeedback))
+            if (!WaitForAck(SendInternal(value, true), Timeout.Infinite, out receiverFeedback))
                 return default(U);
             
             return ReceiveFromThread<U>(receiverFeedback.ReceiverThreadID);
@@ -502,9 +520,10 @@ namespace Ixvizo.Channels
 
         /// <summary>
         /// The policy decides whether the message is queued for receivers, delivered through
-        /// MessageReceived handlers on other threads, or both.
+        /// MessageReceived handlers on other threads, or both. A sender that waits for the
+        /// acknowledgement has the message registered before anyone can receive it.
         /// </summary>
-        protected Message SendInternal(T value)
+        protected Message SendInternal(T value, bool waitsForAck = false)
         {
             ValueCancelEventArgs<T> valueEventArgs = new ValueCancelEventArgs<T>(value);
             RaiseSending(valueEventArgs);
@@ -513,6 +532,9 @@ namespace Ixvizo.Channels
                 return Message.Cancelled;
 
             Message newMessage = new Message(value);
+            if (waitsForAck)
+                lock (ackWaitingList)
+                    ackWaitingList.Add(newMessage.ID, new MessageFeedback(newMessage));
 
             bool addToMessageQueue
                 = false;
@@ -537,10 +559,10 @@ namespace Ixvizo.Channels
                                 => threadReceivers.Key != Thread.CurrentThread.ManagedThreadId ? count + threadReceivers.Value : count);
                     }
 
-                    // When no other thread is receiving, the message is still added to the list,
-                    // but the event is raised instead of waking receivers.
-                    addToMessageQueue = receiverCount > 0;
-                    raiseEventForCurrentThread = !addToMessageQueue;
+                    // When no other thread is receiving, the event is raised instead, and the
+                    // message is queued only when no handler took it.
+                    addToMessageQueue = receiverCount > 0 || !_RaiseReceivedInternal(value);
+                    raiseEventBeforeAddingToMessageQueue = addToMessageQueue;
                 }
                 break;
 
@@ -562,9 +584,7 @@ namespace Ixvizo.Channels
             }
                 
 
-            // The list add depends on raiseEventBeforeAddingToMessageQueue, not on
-            // addToMessageQueue; under Fallback with no receivers the message is stored without a
-            // Set.
+            // The message is queued, and blocked receivers woken, as the policy decided above.
             if(raiseEventBeforeAddingToMessageQueue)
                 lock (lockObject)
                 {
@@ -572,7 +592,8 @@ namespace Ixvizo.Channels
                 }
             
             if(addToMessageQueue)
-                messageWaitEvent.Set();
+                lock (lockObject)
+                    Monitor.PulseAll(lockObject);
 
             if (raiseEventForCurrentThread)
                 _RaiseReceivedInternal(value);
@@ -582,9 +603,12 @@ namespace Ixvizo.Channels
 
         public override void Close()
         {
-            // Any thread still blocked in ReceiveFromThread is waiting on this handle while it is
-            // closed.
-            messageWaitEvent.Close();
+            // Any thread still blocked in ReceiveFromThread is woken and finds the channel closed.
+            lock (lockObject)
+            {
+                isClosed = true;
+                Monitor.PulseAll(lockObject);
+            }
 
             base.Close();
         }

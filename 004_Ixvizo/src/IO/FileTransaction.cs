@@ -12,8 +12,8 @@ namespace Ixvizo.IO
     {
         public bool ThrowExceptions { get; set; }
         /// <summary>
-        /// Undo steps, run in the order they were registered by Rollback; guarded by a lock on the
-        /// list itself.
+        /// Undo steps, run by Rollback from the last registered to the first; guarded by a lock on
+        /// the list itself.
         /// </summary>
         protected readonly List<Task> rollbackTasks = new List<Task>();
         /// <summary>
@@ -61,13 +61,12 @@ namespace Ixvizo.IO
 
         /// <summary>
         /// Moving the file out also goes through MoveFile, so rollback moves the backup back into
-        /// place.
+        /// place. Returns null when the file could not be moved.
         /// </summary>
         protected virtual string BackupFile(string filePath)
         {
             string backupPath = GetBackupFilePath(filePath);
-            MoveFile(filePath, backupPath);
-            return backupPath;
+            return MoveFile(filePath, backupPath) ? backupPath : null;
         }
 
 
@@ -120,14 +119,13 @@ namespace Ixvizo.IO
             {
                 if (!overwrite) { throw new IOException(string.Format("A file already exists on path '{0}'.", destinationPath)); }
                 backupFile = BackupFile(destinationPath);
+                if (backupFile == null) { return; }
             }
 
-            // The rollback and finalize steps below are registered even when Try returned false.
-            Try(() => File.Copy(sourceFile, destinationPath, overwrite));
-            RegisterRollbackTask(Task.Create(() => {
-                File.Delete(destinationPath);
-                if (backupFile != null) { File.Move(backupFile, destinationPath); }
-            }));
+            // The rollback and finalize steps below are registered only when the copy succeeded.
+            if (!Try(() => File.Copy(sourceFile, destinationPath, overwrite))) { return; }
+            // Rollback undoes the copy before the backup's own step moves the backup back.
+            RegisterRollbackTask(Task.Create(() => File.Delete(destinationPath)));
             if (backupFile != null) RegisterFinalizeTask(Task.Create(() => File.Delete(backupFile)));
         }
 
@@ -144,7 +142,7 @@ namespace Ixvizo.IO
             Log.Trace("Replacing: {0} with {1}", sourceFile, replacementFile);
             // File.Replace leaves the previous target content in the backup file, which rollback
             // moves back.
-            Try(() => File.Replace(replacementFile, sourceFile, backupFile));
+            if (!Try(() => File.Replace(replacementFile, sourceFile, backupFile))) { return; }
 
             // Rollback first moves the new content back to the replacement path, then restores the
             // backup; the order matters because the second move needs the target path free.
@@ -158,10 +156,11 @@ namespace Ixvizo.IO
         }
 
 
-        public void MoveFile(string sourceFile, string destinationPath)
+        public bool MoveFile(string sourceFile, string destinationPath)
         {
-            Try(() => File.Move(sourceFile, destinationPath));
+            if (!Try(() => File.Move(sourceFile, destinationPath))) { return false; }
             RegisterRollbackTask(Task.Create(() => File.Move(destinationPath, sourceFile)));
+            return true;
         }
 
 
@@ -171,8 +170,7 @@ namespace Ixvizo.IO
         public void DeleteFile(string filePath)
         {
             string backupFile = GetBackupFilePath(filePath);
-            MoveFile(filePath, backupFile);
-            RegisterFinalizeTask(Task.Create(() => File.Delete(backupFile)));
+            if (MoveFile(filePath, backupFile)) { RegisterFinalizeTask(Task.Create(() => File.Delete(backupFile))); }
         }
 
 
@@ -243,6 +241,7 @@ namespace Ixvizo.IO
             if (IsCommited) { throw new InvalidOperationException("The transaction has already been committed, unable to roll back."); }
             lock (rollbackTasks)
             {
+                rollbackTasks.Reverse();
                 foreach (var task in rollbackTasks)
                 {
                     try

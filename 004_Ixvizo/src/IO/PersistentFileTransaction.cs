@@ -32,16 +32,16 @@ namespace Ixvizo.IO
 
         /// <summary>
         /// With AutoSave on, the state is saved after each action, so a Save failure propagates
-        /// from here. Always returns true, whatever the base returns.
+        /// from here. Returns what the base returns.
         /// </summary>
         protected override bool Try(Action action)
         {
-            base.Try(action);
+            bool result = base.Try(action);
 
             if (AutoSave)
                 Save();
 
-            return true;
+            return result;
         }
 
         public void Save()

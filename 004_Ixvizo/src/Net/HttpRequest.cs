@@ -239,7 +239,10 @@ namespace Ixvizo.Net
                     }
                 }
 
-
+                /// the last boundary written becomes the closing one
+                requestStream.SetLength(requestStream.Length - 2);
+                var closingBytes = Encoding.ASCII.GetBytes("--\r\n");
+                requestStream.Write(closingBytes, 0, closingBytes.Length);
 
                 request.ContentLength = requestStream.Length;
 
@@ -257,9 +260,15 @@ namespace Ixvizo.Net
 
 
             Response = (HttpWebResponse)request.GetResponse();
-            var reader = new StreamReader(Response.GetResponseStream());
-            ResponseText = reader.ReadToEnd();
-            Response.Close();
+            try
+            {
+                var reader = new StreamReader(Response.GetResponseStream());
+                ResponseText = reader.ReadToEnd();
+            }
+            finally
+            {
+                Response.Close();
+            }
         }
 
 

@@ -16,6 +16,10 @@ namespace Ixvizo.Net
         /// never shrinks until Dispose.
         /// </summary>
         private readonly List<WebClient> webClientPool = new List<WebClient>();
+        /// <summary>
+        /// Clients handed out by GetWebClient and not yet released; guarded by the pool lock.
+        /// </summary>
+        private readonly HashSet<WebClient> handedOutClients = new HashSet<WebClient>();
         private readonly object webClientLock = new object();
 
         public event EventHandler<AsyncCompletedEventArgs> DownloadFileCompleted;
@@ -72,15 +76,15 @@ namespace Ixvizo.Net
 
 
         /// <summary>
-        /// A client found idle here is handed out but only turns busy once its own async call
-        /// starts, so two threads can be given the same client; the synchronous methods below never
-        /// mark it busy at all.
+        /// A client handed out here is not handed out again until ReleaseWebClient, which the
+        /// callers run once an async call has started (and made it busy) or a synchronous one has
+        /// ended.
         /// </summary>
         protected WebClient GetWebClient()
         {
             lock (webClientLock)
             {
-                WebClient result = webClientPool.FirstOrDefault(w => !w.IsBusy);
+                WebClient result = webClientPool.FirstOrDefault(w => !w.IsBusy && !handedOutClients.Contains(w));
 
                 if (result == null)
                 {
@@ -88,7 +92,16 @@ namespace Ixvizo.Net
                     webClientPool.Add(result);
                 }
 
+                handedOutClients.Add(result);
                 return result;
+            }
+        }
+
+        protected void ReleaseWebClient(WebClient wc)
+        {
+            lock (webClientLock)
+            {
+                handedOutClients.Remove(wc);
             }
         }
 
@@ -137,11 +150,19 @@ namespace Ixvizo.Net
             wc.DownloadProgressChanged -= wc_DownloadProgressChanged;
             wc.DownloadFileCompleted += wc_DownloadFileCompleted;
             wc.DownloadProgressChanged += wc_DownloadProgressChanged;
-            wc.DownloadFileAsync(fileUri, localPath, userToken);
+            // Disposing the returned token cancels this download while it runs; it does not return
+            // the client to the pool or dispose it.
+            var token = new TaskToken(wc);
+            try
+            {
+                wc.DownloadFileAsync(fileUri, localPath, userToken);
+            }
+            finally
+            {
+                ReleaseWebClient(wc);
+            }
 
-            // Disposing the returned token cancels this download; it does not return the client to
-            // the pool or dispose it.
-            return new TaskToken(wc);
+            return token;
         }
 
 
@@ -163,7 +184,14 @@ namespace Ixvizo.Net
             // This setting stays on the pooled client and carries over to later operations that
             // reuse it.
             wc.UseDefaultCredentials = true;
-            wc.DownloadFile(fileUri, localPath);
+            try
+            {
+                wc.DownloadFile(fileUri, localPath);
+            }
+            finally
+            {
+                ReleaseWebClient(wc);
+            }
         }
 
 
@@ -181,10 +209,18 @@ namespace Ixvizo.Net
         public void UploadFile(string sourceFilePath, Uri targetUri, ICredentials credentials)
         {
             var wc = GetWebClient();
-            // Credentials stay on the pooled client, so a later DownloadFile or upload on the same
-            // client keeps them unless it sets its own.
+            // The credentials are taken off the pooled client again, so a later operation on it
+            // does not send them to another host.
             wc.Credentials = credentials;
-            wc.UploadFile(targetUri, sourceFilePath);
+            try
+            {
+                wc.UploadFile(targetUri, sourceFilePath);
+            }
+            finally
+            {
+                wc.Credentials = null;
+                ReleaseWebClient(wc);
+            }
         }
 
 
@@ -239,12 +275,22 @@ namespace Ixvizo.Net
             public TaskToken(WebClient wc)
             {
                 WebClient = wc;
+                // Once its download has finished, the token lets go of the client, which may
+                // already run another download.
+                AsyncCompletedEventHandler onCompleted = null;
+                onCompleted = (s, e) =>
+                {
+                    wc.DownloadFileCompleted -= onCompleted;
+                    WebClient = null;
+                };
+                wc.DownloadFileCompleted += onCompleted;
             }
 
 
             public void Dispose()
             {
-                WebClient.CancelAsync();
+                var wc = WebClient;
+                if (wc != null) wc.CancelAsync();
             }
         }
     }

@@ -44,8 +44,10 @@ namespace Ixvizo.Threading
 
         public void WaitIfPaused()
         {
-            // Blocks the worker on the pause handle until the operation resumes.
-            if (IsPauseRequested) operation.GetPauseWaitHandle().WaitOne();
+            // Blocks the worker on the pause handle until the operation resumes. The handle is
+            // read once, as a resume or cancel right after the check leaves none to wait on.
+            var pauseWaitHandle = IsPauseRequested ? operation.GetPauseWaitHandle() : null;
+            if (pauseWaitHandle != null) pauseWaitHandle.WaitOne();
         }
 
         public void SignalBreakpoint()
@@ -147,12 +149,12 @@ namespace Ixvizo.Threading
 
         public void Cancel()
         {
-            // A repeated Cancel while a request is still pending is ignored, so workers
-            // acknowledge only one request.
-            if (IsCancelRequested) return;
-
             lock (lockObject)
             {
+                // A repeated Cancel while a request is still pending is ignored, so workers
+                // acknowledge only one request.
+                if (IsCancelRequested) return;
+
                 IsCancelRequested = true;
                 // The request expects one acknowledgement per allowed worker thread.
                 cancelRequestInternal = new CancelRequest(MaxThreadNum);

@@ -50,11 +50,11 @@ namespace Ixvizo.Threading
 				lock ( syncPublicRoot )
 				{
 					operationStatus = value;
+					
+					// Every status change wakes all waiters in WaitForStatus and WaitForAnyStatus,
+					// which then check the status again.
+					Monitor.PulseAll ( syncPublicRoot );
 				}
-				
-				// Every status change wakes one waiter in WaitForStatus or WaitForAnyStatus, which
-				// then checks the status again.
-				statusChangeWaitEvent.Set ( );
 			}
 		}
 		
@@ -162,7 +162,6 @@ namespace Ixvizo.Threading
 		/// Closed by PerformCleanup once the operation finishes.
 		/// </summary>
 		private readonly ManualResetEvent		cancelWaitEvent		= new ManualResetEvent ( true );
-		private readonly AutoResetEvent			statusChangeWaitEvent = new AutoResetEvent ( false );
 
 		private AsyncOperationState< TResult >	operationState;
 
@@ -252,10 +251,8 @@ namespace Ixvizo.Threading
 		/// </summary>
 		protected virtual void PerformCleanup ( )
 		{
-			// Once the events are closed, later waits or status sets on them throw
-			// ObjectDisposedException, including a Start after the operation has finished.
+			// Once the event is closed, later waits on it throw ObjectDisposedException.
 			cancelWaitEvent.Close ( );
-			statusChangeWaitEvent.Close ( );
 		}
 
 		/// <summary>
@@ -472,7 +469,7 @@ namespace Ixvizo.Threading
 		{
 			var		currentStatus	= Status;
 			
-			if ( currentStatus != AsyncOperationStatus.Paused )
+			if ( currentStatus != AsyncOperationStatus.Paused && currentStatus != AsyncOperationStatus.Pausing )
 			{
 				throw new InvalidOperationException ( string.Format ( "The operation cannot be resumed, because it is not paused (current status: {0}).", currentStatus ) );
 			}
@@ -507,13 +504,13 @@ namespace Ixvizo.Threading
 		public virtual void Cancel ( )
 		{
 			// A second Cancel while cancellation is pending does nothing. Any other status than
-			// Running throws.
+			// Running, Pausing or Paused throws.
 			if ( Status == AsyncOperationStatus.Cancelling )
 			{
 				return;
 			}
 			
-			if ( Status != AsyncOperationStatus.Running )
+			if ( Status != AsyncOperationStatus.Running && Status != AsyncOperationStatus.Pausing && Status != AsyncOperationStatus.Paused )
 			{
 				throw new InvalidOperationException ( "The operation cannot be cancelled in its current status (" + Status + ")." );
 			}
@@ -542,7 +539,7 @@ namespace Ixvizo.Threading
 		/// <param name="status">The status to wait for.</param>
 		public void WaitForStatus ( AsyncOperationStatus status )
 		{
-			while ( Status != status ) statusChangeWaitEvent.WaitOne ( );
+			lock ( syncPublicRoot ) while ( Status != status ) Monitor.Wait ( syncPublicRoot );
 		}
 
 		/// <summary>
@@ -552,7 +549,7 @@ namespace Ixvizo.Threading
 		/// <returns>The current operation's status.</returns>
 		public AsyncOperationStatus WaitForAnyStatus ( params AsyncOperationStatus[] statuses )
 		{
-			while ( ! statuses.Contains ( Status ) ) statusChangeWaitEvent.WaitOne ( );
+			lock ( syncPublicRoot ) while ( ! statuses.Contains ( Status ) ) Monitor.Wait ( syncPublicRoot );
 
 			// Status is read again here, so a change after the loop ended can be returned.
 			return Status;

@@ -105,7 +105,7 @@ namespace Ixvizo.Threading
 
             // wait for them to finish
             if (!wasBreaking)
-                WaitHandle.WaitAll(queues.Select(ttq => ttq.FinishedEvent).ToArray());
+                foreach (ParallelTaskQueue q in queues) q.FinishedEvent.WaitOne();
         }
         #endregion
 

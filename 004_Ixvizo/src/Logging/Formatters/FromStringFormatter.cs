@@ -29,7 +29,7 @@ namespace Ixvizo.Logging.Formatters
 			{
 				{ "level",		message.Level.ToString ( ) },
 				{ "message",	message.MessageBody },
-				{ "date", DateTime.Now.Date.ToString ( "yyyy-M-dd" ) },
+				{ "date", DateTime.Now.Date.ToString ( "yyyy-MM-dd" ) },
 				{ "time", DateTime.Now.TimeOfDay.ToString ( ) }
 			};
 			

@@ -105,8 +105,9 @@ namespace Ixvizo.Serialization.Xml
 
         private XElement _SerializeObj(string tagName, object obj, Type t)
         {
+            // A null value keeps its element name and is marked with the Null attribute.
             if (obj == null)
-                return new XElement(NullElementName);
+                return new XElement(tagName, new XAttribute(NullElementName, true));
 
 
             object valueOrChildElements;
@@ -157,7 +158,9 @@ namespace Ixvizo.Serialization.Xml
             if (dict != null)
             {
                 var entries =
-                    from entry in dict.Cast<DictionaryEntry>()
+                    // A generic dictionary enumerates KeyValuePair items, so the entries are built
+                    // from its keys.
+                    from entry in dict.Keys.Cast<object>().Select(key => new DictionaryEntry(key, dict[key]))
                     select
                         new XElement("Entry",
                             _SerializeObj("Key", entry.Key, entry.Key.GetType()),
@@ -171,7 +174,7 @@ namespace Ixvizo.Serialization.Xml
             /// serialize collections
             var col = obj as ICollection;
 
-            if (col != null)
+            if (col != null && dict == null)
             {
                 var items =
                         from v in col.Cast<object>()
@@ -189,12 +192,12 @@ namespace Ixvizo.Serialization.Xml
 
         private object _DeserializeObj(XElement element, Type t)
         {
-            if (element == null || element.Name == NullElementName)
+            if (element == null || element.Name == NullElementName || element.Attribute(NullElementName) != null)
                 return null;
 
 
             if (PrimitiveTypes.Contains(t.FullName))
-                return Convert.ChangeType(element.Value, t);
+                return t == typeof(Guid) ? new Guid(element.Value) : Convert.ChangeType(element.Value, t);
 
 
 
@@ -251,12 +254,20 @@ namespace Ixvizo.Serialization.Xml
             if (dict != null)
             {
                 // check for existing IDictionary<,> implementation
-                if (!typeof(IDictionary<,>).IsAssignableFrom(t))
+                var dictInterface = t.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IDictionary<,>));
+                if (dictInterface == null)
                     throw new SerializationException(
                         string.Format(
                             "Unable to deserialize object of type '{0}', as it implements IDictionary, "
                             + "but not IDictionary<TKey, TValue>.",
                             t.FullName));
+
+                // the entries are read with the key and value types of the implementation
+                var types = dictInterface.GetGenericArguments();
+                foreach (var entry in element.Elements("Entry"))
+                    dict.Add(_DeserializeObj(entry.Element("Key"), types[0]), _DeserializeObj(entry.Element("Value"), types[1]));
+
+                return true;
             }
 
             return false;

@@ -71,6 +71,7 @@ namespace RALLEVEL.Tests
         {
             Scratch.StartLauncherIn(Scratch.Game());
             var profile = Scratch.Write(Path.Combine(Launcher.ProfilesFolder, "player", "profile.xml"), "saved");
+            Scratch.Write(Path.Combine(Launcher.ProfilesFolder, "current.xml"), "player");
             Launcher.BackupProfiles();
             Assert.True(Launcher.DoesProfilesBackupExist);
             Assert.NotNull(Launcher.LastProfilesBackupDate);

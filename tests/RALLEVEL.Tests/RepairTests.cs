@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Windows.Forms;
 using Ixvizo.Threading;
 using RALLEVEL.Launcher;
 using RALLEVEL.Launcher.Repair;
@@ -109,6 +111,54 @@ namespace RALLEVEL.Tests
                 Assert.Equal("corrupted", File.ReadAllText(Path.Combine(rallevel, "Game", "Objects.pak")));
                 Assert.True(File.Exists(Path.Combine(rallevel, "extra.txt")));
                 Assert.Empty(Directory.GetFiles(rallevel, "*.tmp", SearchOption.AllDirectories).Concat(Directory.GetFiles(rallevel, "*.bak", SearchOption.AllDirectories)));
+            }
+        }
+
+        [Fact]
+        public void RepairDialogFromAVerifiedListRepairsTheBuild()
+        {
+            using (var web = new WebStandIn())
+            {
+                var rallevel = _DamagedBuild(web);
+                using (var dialog = new RepairDialog(_Verify(rallevel).CorruptedFileList))
+                using (var dismissMessage = new Timer { Interval = 2000, Enabled = true })
+                {
+                    dismissMessage.Tick += (s, e) => { foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != dialog).ToArray()) form.Close(); };
+                    dialog.Show();
+                    ((Button)typeof(RepairDialog).GetField("c_btnRepair", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+                    Assert.True(Scratch.WaitFor(() => !dialog.Visible, 30));
+                }
+                Assert.Equal("objects", File.ReadAllText(Path.Combine(rallevel, "Game", "Objects.pak")));
+            }
+        }
+
+        [Fact]
+        public void RepairCancelledBeforeAnyDownloadInstallsNothing()
+        {
+            var rallevel = Scratch.Game();
+            Scratch.StartLauncherIn(rallevel);
+            var repairer = new BuildRepairer(new[] { new CorruptedFileInfo(Path.Combine(rallevel, "Game", "missing.pak"), CorruptedFileAction.Install) });
+            repairer.Start();
+            repairer.Pause();
+            repairer.Cancel();
+            repairer.Resume();
+            Assert.True(Scratch.WaitFor(() => repairer.IsFinished, 30));
+            Assert.Equal(AsyncOperationStatus.Cancelled, repairer.Status);
+        }
+
+        [Fact]
+        public void VerifyGoesOnAfterARetriedFileAccessError()
+        {
+            using (var web = new WebStandIn())
+            {
+                var rallevel = _DamagedBuild(web);
+                var locked = new FileStream(Path.Combine(rallevel, "Game", "Sounds.pak"), FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                var verifier = new BuildVerifier(rallevel, "1.0.0");
+                bool retried = false;
+                verifier.FileAccessError += (s, e) => { locked.Dispose(); retried = true; e.SendFeedback(FileAccessErrorAction.Retry); };
+                _Run(verifier);
+                Assert.True(retried);
+                Assert.Equal(AsyncOperationStatus.Completed, verifier.Status);
             }
         }
 

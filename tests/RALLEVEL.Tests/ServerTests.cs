@@ -19,7 +19,7 @@ namespace RALLEVEL.Tests
             var rotation = ServerLevelrotation.Initialize();
             Assert.Empty(rotation.Levels);
             rotation.Levels.Add(new ServerLevel("Multiplayer/SA/SA_Canyon", "Solaris Arena") { TimeLimit = 45, PPIncomeScale = 1.5f });
-            rotation.Levels.Add(new ServerLevel("Multiplayer/ToS/ToS_Harbor", "Test Of Strength") { ForceSideSpecificVehicles = true });
+            rotation.Levels.Add(new ServerLevel("Multiplayer/ToS/ToS_Harbor", "Test Of Strength") { ForceSideSpecificVehicles = true, PPIncomeScale = -0.5f });
             rotation.Randomize = true;
             rotation.Save();
 
@@ -29,6 +29,7 @@ namespace RALLEVEL.Tests
             Assert.Equal(45, loaded.Levels[0].TimeLimit);
             Assert.Equal(1.5f, loaded.Levels[0].PPIncomeScale);
             Assert.True(loaded.Levels[1].ForceSideSpecificVehicles);
+            Assert.Equal(-0.5f, loaded.Levels[1].PPIncomeScale);
         }
 
         [Fact]
@@ -50,6 +51,28 @@ namespace RALLEVEL.Tests
         private static T _Control<T>(Form form, string name)
         {
             return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        [Fact]
+        public void LevelRotationEditorKeepsALimitThatIsNotANumber()
+        {
+            var rallevel = Scratch.Game();
+            Scratch.Write(Path.Combine(rallevel, "Game", "Levels", "Multiplayer", "SA", "SA_Canyon", "level.pak"), "");
+            Scratch.StartLauncherIn(rallevel);
+            var rotation = ServerLevelrotation.Initialize();
+            rotation.Levels.Add(new ServerLevel("Multiplayer/SA/SA_Canyon", "Solaris Arena") { TimeLimit = 45 });
+            rotation.Save();
+            using (var dialog = new LevelrotationEditorDialog())
+            {
+                dialog.Show();
+                var current = _Control<ListView>(dialog, "c_lvCurrentLevels");
+                Assert.True(Scratch.WaitFor(() => current.Items.Count == 1, 10));
+                current.Items[0].Selected = true;
+                _Control<TextBox>(dialog, "c_tbLevelTimeLimit").Text = "45x";
+                typeof(LevelrotationEditorDialog).GetMethod("c_tbLevelTimeLimit_Leave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                _Control<Button>(dialog, "c_btnSave").PerformClick();
+            }
+            Assert.Equal(45, ServerLevelrotation.Initialize().Levels.Single().TimeLimit);
         }
 
         [Fact]

@@ -128,7 +128,7 @@ namespace Ixvizo
 					postData.Write(formitembytes, 0, formitembytes.Length);
 				}
 				// This boundary closes the last field and opens the first file part. Each file is
-				// followed by the same boundary.
+				// followed by the same boundary, and the last one written becomes the closing one.
 				postData.Write(boundaryBytes, 0, boundaryBytes.Length);
 
 				// Put all the files
@@ -155,6 +155,10 @@ namespace Ixvizo
 					}
 				}
 
+				postData.SetLength(postData.Length - 2);
+				byte[] closingBytes = Encoding.ASCII.GetBytes("--\r\n");
+				postData.Write(closingBytes, 0, closingBytes.Length);
+
 				// Set the content length of the request
 				webRequest.ContentLength = postData.Length;
 
@@ -170,9 +174,16 @@ namespace Ixvizo
 
 			// Set the response object and response string
 			Response = webRequest.GetResponse();
-			ResponseText = new StreamReader(Response.GetResponseStream()).ReadToEnd();
-			// The body is already in ResponseText, so the stream can be closed here.
-			Response.Close();
+			try
+			{
+				ResponseText = new StreamReader(Response.GetResponseStream()).ReadToEnd();
+			}
+			finally
+			{
+				// The body is already in ResponseText, or its reading failed, so the stream can be
+				// closed here.
+				Response.Close();
+			}
 		}
 
 		/// <summary>

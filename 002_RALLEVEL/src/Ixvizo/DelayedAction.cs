@@ -17,9 +17,9 @@ namespace Ixvizo
 		/// <returns>An instance of the prepared delayed action.</returns>
 		public static DelayedAction Create(int msWaitTime, Action action)
 		{
-			// One counting tick, then the final tick, so the action runs after about two
-			// intervals. E.g. Execute(500, a) runs a roughly 1000 ms after Arm.
-			return Create(1, msWaitTime, null, action);
+			// No counting tick, so the action runs on the first tick. E.g. Execute(500, a) runs a
+			// roughly 500 ms after Arm.
+			return Create(0, msWaitTime, null, action);
 		}
 		
 		/// <summary>
@@ -215,9 +215,10 @@ namespace Ixvizo
 		/// <seealso cref="Ixvizo.DelayedAction.Execute(int, int, Action, Action)"/>
 		public static DelayedAction RepeatInvoke(this Action action, int times, int frequency)
 		{
-			// The action is both tick and final action, so it runs times + 1 times. E.g. times 3
-			// with frequency 200 gives calls at about 200, 400, 600 and 800 ms.
-			return DelayedAction.Execute(times, frequency, action, action);
+			// The action is both tick and final action, so times - 1 counting ticks run it the
+			// given number of times. E.g. times 3 with frequency 200 gives calls at about 200, 400
+			// and 600 ms.
+			return DelayedAction.Execute(times - 1, frequency, action, action);
 		}
 	}
 }

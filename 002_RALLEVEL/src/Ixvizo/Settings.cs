@@ -163,7 +163,14 @@ namespace Ixvizo
 		/// <exception cref="SettingsException">An error occured while parsing or loading the settings from the definition file.</exception>
 		protected void _Load()
 		{
-			doc = XDocument.Load(FilePath);
+			try
+			{
+				doc = XDocument.Load(FilePath);
+			}
+			catch (System.Xml.XmlException ex)
+			{
+				throw new SettingsException("Error parsing settings file from path '" + FilePath + "': " + ex.Message, ex);
+			}
 			this._Parse();
 		}
 
@@ -228,9 +235,9 @@ namespace Ixvizo
 		{
 			try
 			{
-				// Any exception from ToString, including one from a null value, stores the setting
-				// as type "Null" with text "NULL".
-				return value.ToString();
+				// Any exception from the conversion, including one from a null value, stores the
+				// setting as type "Null" with text "NULL". The text does not depend on the culture.
+				return TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
 			}
 			catch
 			{
@@ -254,10 +261,10 @@ namespace Ixvizo
 			if (storedTypeName == "Null")
 				return default(T);
 
-			// Conversion follows the requested T and the current culture, not the stored type
-			// name. E.g. "True" read as bool gives true, while "abc" read as int throws
-			// FormatException.
-			return (T)Convert.ChangeType(serValue, typeof(T));
+			// Conversion follows the requested T, not the stored type name, and no culture; its
+			// converter also reads enums, nullables, Guid and TimeSpan. E.g. "True" read as bool
+			// gives true, while "abc" read as int throws.
+			return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(serValue);
 		}
 
 		/// <summary>

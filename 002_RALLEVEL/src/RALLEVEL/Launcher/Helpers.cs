@@ -123,7 +123,7 @@ namespace RALLEVEL.Launcher
             catch (LauncherException ex)
             {
                 Log.LogException(ex);
-                Helpers.ShowError(ex.Message);
+                Helpers.ShowError("{0}", "Launcher error", ex.Message);
                 return false;
             }
         }
@@ -146,7 +146,7 @@ namespace RALLEVEL.Launcher
         /// <returns>The parsed float value.</returns>
         public static float ParseSingle(string str)
         {
-            return float.Parse(str, NumberStyles.AllowDecimalPoint,
+            return float.Parse(str, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign,
                 _GetNumberFormat());
         }
 
@@ -218,6 +218,7 @@ namespace RALLEVEL.Launcher
                 else if (doBackup)
                 {
                     Directory.Move(destinationFolder, backupFolderPath);
+                    Directory.CreateDirectory(destinationFolder);
                 }
 
                 foreach (var file in Directory.GetFiles(sourceFolder))

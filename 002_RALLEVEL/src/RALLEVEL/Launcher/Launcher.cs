@@ -358,10 +358,6 @@ namespace RALLEVEL.Launcher
 
             if (onExitCallback != null)
             {
-                // Exited is raised only when EnableRaisingEvents is true. The handler runs on a
-                // thread-pool thread, not the UI thread.
-                p.EnableRaisingEvents = true;
-
                 // ReSharper disable once ConvertToLocalFunction
                 EventHandler onExitHandler = null;
                 onExitHandler = (s, e) =>
@@ -371,6 +367,11 @@ namespace RALLEVEL.Launcher
                     onExitCallback(p.ExitCode);
                 };
                 p.Exited += onExitHandler;
+
+                // Exited is raised only when EnableRaisingEvents is true, and also for an updater
+                // that has already exited, so the handler is attached first. It runs on a
+                // thread-pool thread, not the UI thread.
+                p.EnableRaisingEvents = true;
             }
 
             Log.Trace("Auto updater invoked.");

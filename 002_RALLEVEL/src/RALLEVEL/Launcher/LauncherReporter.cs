@@ -65,10 +65,12 @@ namespace RALLEVEL.Launcher
 					{
 						Log.Info("Failed to upload the launcher log, due to exception.");
 						ex.LogException();
+						Helpers.TryIgnore(() => File.Delete(logPath));
 
-						// This exception is raised on the upload thread, not the caller's.
+						// Nothing catches an exception on the upload thread, so the failure is shown
+						// from here.
 						if (throwAsLauncherError)
-							throw new LauncherException("Failed to submit your report. Sorry for the inconvenience.\nError: " + ex.ToString(), ex);
+							Helpers.ShowError("Failed to submit your report. Sorry for the inconvenience.\nError: {0}", "Launcher error", ex.ToString());
 					}
 				};
 

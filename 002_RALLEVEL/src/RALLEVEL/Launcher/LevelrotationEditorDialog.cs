@@ -196,7 +196,7 @@ namespace RALLEVEL.Launcher
 
             // Maps whose game mode had no matching group get a null Group in the constructor, and
             // the group header is used as the game mode name, so such a map cannot be added.
-            if (selectedItem.Group.Header == null)
+            if (selectedItem.Group == null || selectedItem.Group.Header == null)
             {
                 Helpers.ShowError("Invalid map '{0}' selected, unable to add it to the level rotation.", "Launcher error", shortMapName);
                 return;
@@ -287,48 +287,48 @@ namespace RALLEVEL.Launcher
                 return;
 
             // Empty text is stored as 0. The key filter lets only digits and control characters
-            // through by typing, but pasted text or a value beyond Int32 range still reaches
-            // Int32.Parse and throws here.
-            selectedCurrentLevel.TimeLimit = String.IsNullOrEmpty(c_tbLevelTimeLimit.Text) ? 0 : Int32.Parse(c_tbLevelTimeLimit.Text);
+            // through by typing, but pasted text or a value beyond Int32 range can still arrive;
+            // such text leaves the value as it was.
+            selectedCurrentLevel.TimeLimit = String.IsNullOrEmpty(c_tbLevelTimeLimit.Text) ? 0 : Int32.TryParse(c_tbLevelTimeLimit.Text, out var timeLimit) ? timeLimit : selectedCurrentLevel.TimeLimit;
         }
 
         private void c_tbLevelFragLimit_Leave(object sender, EventArgs e)
         {
             // Unlike the time limit handler, this one has no null check on selectedCurrentLevel,
             // so it relies on the panel being disabled whenever no map is selected.
-            selectedCurrentLevel.FragLimit = String.IsNullOrEmpty(c_tbLevelFragLimit.Text) ? 0 : Int32.Parse(c_tbLevelFragLimit.Text);
+            selectedCurrentLevel.FragLimit = String.IsNullOrEmpty(c_tbLevelFragLimit.Text) ? 0 : Int32.TryParse(c_tbLevelFragLimit.Text, out var fragLimit) ? fragLimit : selectedCurrentLevel.FragLimit;
         }
 
         private void c_tbLevelRespawnTime_Leave(object sender, EventArgs e)
         {
-            selectedCurrentLevel.RespawnTime = String.IsNullOrEmpty(c_tbLevelRespawnTime.Text) ? 0 : Int32.Parse(c_tbLevelRespawnTime.Text);
+            selectedCurrentLevel.RespawnTime = String.IsNullOrEmpty(c_tbLevelRespawnTime.Text) ? 0 : Int32.TryParse(c_tbLevelRespawnTime.Text, out var respawnTime) ? respawnTime : selectedCurrentLevel.RespawnTime;
         }
 
         private void c_tbLevelRoundLimit_Leave(object sender, EventArgs e)
         {
-            selectedCurrentLevel.RoundLimit = String.IsNullOrEmpty(c_tbLevelRoundLimit.Text) ? 0 : Int32.Parse(c_tbLevelRoundLimit.Text);
+            selectedCurrentLevel.RoundLimit = String.IsNullOrEmpty(c_tbLevelRoundLimit.Text) ? 0 : Int32.TryParse(c_tbLevelRoundLimit.Text, out var roundLimit) ? roundLimit : selectedCurrentLevel.RoundLimit;
         }
 
         private void c_tbLevelPreroundTime_Leave(object sender, EventArgs e)
         {
-            selectedCurrentLevel.PreroundTime = String.IsNullOrEmpty(c_tbLevelPreroundTime.Text) ? 0 : Int32.Parse(c_tbLevelPreroundTime.Text);
+            selectedCurrentLevel.PreroundTime = String.IsNullOrEmpty(c_tbLevelPreroundTime.Text) ? 0 : Int32.TryParse(c_tbLevelPreroundTime.Text, out var preroundTime) ? preroundTime : selectedCurrentLevel.PreroundTime;
         }
 
         private void c_tbLevelPPIncomeScale_Leave(object sender, EventArgs e)
         {
             // The key filter accepts any number of dots, so text such as "1..5" passes the
-            // keystroke check and reaches Helpers.ParseSingle; empty text is stored as 0.
-            selectedCurrentLevel.PPIncomeScale = String.IsNullOrEmpty(c_tbLevelPPIncomeScale.Text) ? 0f : Helpers.ParseSingle(c_tbLevelPPIncomeScale.Text);
+            // keystroke check; such text leaves the value as it was, and empty text is stored as 0.
+            selectedCurrentLevel.PPIncomeScale = String.IsNullOrEmpty(c_tbLevelPPIncomeScale.Text) ? 0f : Single.TryParse(c_tbLevelPPIncomeScale.Text, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.NumberFormatInfo.InvariantInfo, out var ppIncomeScale) ? ppIncomeScale : selectedCurrentLevel.PPIncomeScale;
         }
 
         private void c_tbTeamTickets_Leave(object sender, EventArgs e)
         {
-            selectedCurrentLevel.TeamTickets = String.IsNullOrEmpty(c_tbTeamTickets.Text) ? 0 : Int32.Parse(c_tbTeamTickets.Text);
+            selectedCurrentLevel.TeamTickets = String.IsNullOrEmpty(c_tbTeamTickets.Text) ? 0 : Int32.TryParse(c_tbTeamTickets.Text, out var teamTickets) ? teamTickets : selectedCurrentLevel.TeamTickets;
         }
 
         private void c_tbPlayerTickets_Leave(object sender, EventArgs e)
         {
-            selectedCurrentLevel.PlayerTickets = String.IsNullOrEmpty(c_tbPlayerTickets.Text) ? 0 : Int32.Parse(c_tbPlayerTickets.Text);
+            selectedCurrentLevel.PlayerTickets = String.IsNullOrEmpty(c_tbPlayerTickets.Text) ? 0 : Int32.TryParse(c_tbPlayerTickets.Text, out var playerTickets) ? playerTickets : selectedCurrentLevel.PlayerTickets;
         }
 
         private void c_cbForceSideOnlyVehicles_CheckedChanged(object sender, EventArgs e)

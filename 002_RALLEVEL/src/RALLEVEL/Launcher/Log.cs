@@ -285,7 +285,7 @@ namespace RALLEVEL.Launcher
 		{
 			var errMessage = string.Format(message, args);
 
-			Error(errMessage);
+			Error("{0}", errMessage);
 			MessageBox.Show(errMessage, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 
@@ -304,7 +304,7 @@ namespace RALLEVEL.Launcher
 
 				// Logged before asserting so the failure is in the file even if the process is
 				// ended from the assertion dialog.
-				Error("[Assertion failed]" + errMessage);
+				Error("[Assertion failed]{0}", errMessage);
 				System.Diagnostics.Trace.Assert(false, errMessage);
 			}
 		}
@@ -350,7 +350,7 @@ namespace RALLEVEL.Launcher
 
 			// Inspection is a real level, so the report is also printed to the console when that
 			// is enabled.
-			_Write(s.ToString(), LogLevel.Inspection);
+			_Write("{0}", LogLevel.Inspection, s.ToString());
 		}
 
 		/// <summary>
@@ -387,7 +387,7 @@ namespace RALLEVEL.Launcher
 		{
 			// Extension method, so callers can write ex.LogException(). The full ToString text,
 			// stack trace included, is logged.
-			Error(exception.ToString());
+			Error("{0}", exception.ToString());
 		}
 	}
 }

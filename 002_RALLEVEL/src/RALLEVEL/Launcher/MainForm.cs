@@ -180,6 +180,7 @@ namespace RALLEVEL.Launcher
                     fontCollection.AddMemoryFont( (IntPtr)pBuffer, buffer.Length );
                 }
             }
+            fontCollection.Dispose( );
         }
         void _UpdateProfileBackupInfos( )
         {

@@ -78,6 +78,11 @@ namespace RALLEVEL.Launcher
 
         private static void _UpdateProfileAttributeFile(String filePath)
         {
+            if (!File.Exists(filePath))
+            {
+                Log.Warn("Unable to update profile attribute file '{0}': the file does not exist.", filePath);
+                return;
+            }
             XDocument doc = XDocument.Load(filePath);
             if (doc.Root == null)
             {

@@ -88,11 +88,11 @@ namespace RALLEVEL.Launcher {
 							}
 						}
 						catch(AbandonedMutexException) {
-							//ignore this error
+							// An abandoned mutex still grants ownership, so the finally block
+							// releases it.
+							haveMutexHandle = true;
 						}
 
-						// An abandoned mutex still grants ownership, yet haveMutexHandle stays
-						// false in that case, so the finally block does not release it.
 						_RunProgram();
 					}
 					catch(Exception err) {
@@ -185,7 +185,7 @@ namespace RALLEVEL.Launcher {
 			Application.ThreadException += (s,e) => {
 				ErrorReporter.ReportCrash(e.Exception);
 				Log.LogException(e.Exception);
-				Helpers.ShowError("The launcher detected a runtime error. Please notify the developer of the issue.\nError details: " + e.Exception.ToString(), "Runtime error");
+				Helpers.ShowError("The launcher detected a runtime error. Please notify the developer of the issue.\nError details: {0}", "Runtime error", e.Exception.ToString());
 				Environment.Exit(-100 + e.Exception.GetHashCode());
 			};
 

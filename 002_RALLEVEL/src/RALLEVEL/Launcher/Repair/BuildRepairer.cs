@@ -125,10 +125,13 @@ namespace RALLEVEL.Launcher.Repair
             }
 
             WaitIfPaused();
-            if (cancelRequest != null)
+            // Finished is set before the last check, so a cancel coming in between is
+            // acknowledged here and the installer does not wait for this thread; a cancel seen in
+            // the loop has been acknowledged already.
+            isDownloaderFinished = true;
+            if (cancelRequest != null && !cancelRequest.DidAcknowladge)
                 cancelRequest.Acknowladge();
 
-            isDownloaderFinished = true;
             installQueue.SignalFinished();
         }
 
@@ -193,6 +196,8 @@ namespace RALLEVEL.Launcher.Repair
                 opState.ReportProgress(_InstallProgress, new RepairProgressReport(fileInfo, RepairFileStatus.Done));
 
             }
+            // A cancel that ended the downloads before anything was queued is seen here.
+            operationState.ThrowIfCancelled();
             if (downloadError != null)
                 throw new LauncherException("Unable to download a file of your RALLEVEL build: " + downloadError.Message, downloadError);
             fileInstallTrans.Commit();

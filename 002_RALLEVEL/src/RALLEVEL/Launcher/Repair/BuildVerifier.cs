@@ -196,6 +196,7 @@ namespace RALLEVEL.Launcher.Repair
                         Resume();
                         break;
                     case FileAccessErrorAction.Retry:
+                        Resume();
                         return _TryOpenFile(filePath);                        
                 }
             }

@@ -24,6 +24,7 @@ namespace RALLEVEL.Launcher.Repair
         {
             try { return Equals((CorruptedFileInfo) obj); }
             catch (InvalidCastException) { return false; }
+            catch (NullReferenceException) { return false; }
         }
 
         public override int GetHashCode()

@@ -67,6 +67,9 @@ namespace RALLEVEL.Launcher.Repair
         public RepairDialog(CorruptedFileInfo[] corruptedFileList)
             : this(false)
         {
+            // The list is filled as the verifier would have filled it.
+            foreach (var fileInfo in corruptedFileList)
+                verifier_CorruptedFileFound(this, new ValueEventArgs<CorruptedFileInfo>(fileInfo));
             _InitializeCorruptedBuild(corruptedFileList);
         }
 
@@ -75,7 +78,7 @@ namespace RALLEVEL.Launcher.Repair
             Log.LogException(exception);
 
             if (exception is LauncherException)
-                Helpers.ShowError(exception.Message);
+                Helpers.ShowError("{0}", "Launcher error", exception.Message);
             else
             {
                 ErrorReporter.ReportCrash(exception);

@@ -193,7 +193,7 @@ namespace RALLEVEL.Launcher
             try
             {
                 Log.Trace("Launching RALLEVEL on path '{0}' with args '{1}'.", exePath, args);
-                _StartProcess(exePath, args);
+                _StartProcess(exePath, args).Dispose();
 
                 Log.Note("RALLEVEL started successfully.");
             }
@@ -292,7 +292,7 @@ namespace RALLEVEL.Launcher
 
             try
             {
-                _StartProcess(serverPath, args);
+                _StartProcess(serverPath, args).Dispose();
                 Log.Note("Dedicated server launched successfully.");
             }
             catch (Exception e)
@@ -309,7 +309,7 @@ namespace RALLEVEL.Launcher
             try
             {
                 Log.Trace("Starting actionmapper on path '{0}'...", ActionmapperPath);
-                _StartProcess(ActionmapperPath);
+                _StartProcess(ActionmapperPath).Dispose();
                 Log.Note("Actionmapper started successfully.");
             }
             catch (Exception e)
@@ -324,7 +324,7 @@ namespace RALLEVEL.Launcher
             try
             {
                 Log.Trace("Starting joystick tester on path '{0}'...", JoystickPath);
-                _StartProcess(JoystickPath);
+                _StartProcess(JoystickPath).Dispose();
                 Log.Note("Joystick tester started successfully.");
             }
             catch (Exception e)
@@ -365,6 +365,7 @@ namespace RALLEVEL.Launcher
                     // Unsubscribes first, so the callback runs once with the updater's exit code.
                     p.Exited -= onExitHandler;
                     onExitCallback(p.ExitCode);
+                    p.Dispose();
                 };
                 p.Exited += onExitHandler;
 
@@ -373,6 +374,8 @@ namespace RALLEVEL.Launcher
                 // thread-pool thread, not the UI thread.
                 p.EnableRaisingEvents = true;
             }
+            else
+                p.Dispose();
 
             Log.Trace("Auto updater invoked.");
         }
@@ -390,7 +393,7 @@ namespace RALLEVEL.Launcher
                 throw new LauncherException("The Auto Updater cannot be found on path '" + AutoUpdaterPath + "'.");
             }
 
-            _StartProcess(AutoUpdaterPath, Program.IsDebugMode ? "-d" : "");
+            _StartProcess(AutoUpdaterPath, Program.IsDebugMode ? "-d" : "").Dispose();
             Log.Trace("Auto updater invoked successfully.");
         }
 

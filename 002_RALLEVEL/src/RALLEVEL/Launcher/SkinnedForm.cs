@@ -147,7 +147,7 @@ namespace RALLEVEL.Launcher
 
             if (btnImage == null)
                 Log.Error("Skinning: cannot find button background image with resource name '{0}'.", btnResourceName);
-            else btn.BackgroundImage = btnImage;
+            else _ReplaceBackgroundImage(btn, btnImage);
         }
 
         private static void SkinnedButton_MouseLeave(object sender, EventArgs e)
@@ -180,7 +180,18 @@ namespace RALLEVEL.Launcher
 
             if (btnImage == null)
                 Log.Error("Skinning: cannot find the button background image with resource name '{0}'.", btnResourceName);
-            else btn.BackgroundImage = btnImage;
+            else _ReplaceBackgroundImage(btn, btnImage);
+        }
+
+        /// <summary>
+        /// Each image comes new from the resources, so the one it replaces is disposed.
+        /// </summary>
+        private static void _ReplaceBackgroundImage(Button btn, Image image)
+        {
+            var oldImage = btn.BackgroundImage;
+            btn.BackgroundImage = image;
+            if (oldImage != null)
+                oldImage.Dispose();
         }
 
         /// <summary>

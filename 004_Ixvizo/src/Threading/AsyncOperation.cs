@@ -464,7 +464,7 @@ namespace Ixvizo.Threading
 		/// <summary>
 		/// Resumes the operation if it is paused.
 		/// </summary>
-		/// <exception cref="T:InvalidOperationException">Thrown when the operation is not in the <see cref="F:AsyncOperationStatus.Paused" /> status.</exception>
+		/// <exception cref="T:InvalidOperationException">Thrown when the operation is not in the <see cref="F:AsyncOperationStatus.Paused" /> or <see cref="F:AsyncOperationStatus.Pausing" /> status.</exception>
 		public virtual void Resume ( )
 		{
 			var		currentStatus	= Status;

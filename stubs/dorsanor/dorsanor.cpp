@@ -1,4 +1,4 @@
-// Stand-in for the native torrent library dorsanor.dll that 003_QuanoFen/src/DorsaNor.cs calls:
+// Stand-in for the native torrent library dorsanor.dll that QuanoFen/src/DorsaNor.cs calls:
 // built as libdorsanor.so over Debian's libtorrent-rasterbar. Each handle is one session; the
 // return codes, options and states follow the enums of DorsaNor.cs.
 #include <libtorrent/session.hpp>

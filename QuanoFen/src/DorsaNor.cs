@@ -45,23 +45,23 @@ namespace QuanoFen
 
         /* When updating any of the following enums, it is imperative
            you update the corresponding wrapper in libtorrent as well */
+        /// <summary>
+        /// Passed as the integer position, so the native side must list options in this same
+        /// order.
+        /// </summary>
         public enum ConfigOption
         {
-            /// <summary>
-            /// Passed as the integer position, so the native side must list options in this same
-            /// order.
-            /// </summary>
             port,
             max_download_rate,
             max_upload_rate,
         }
+        /// <summary>
+        /// The members carry no explicit values, so their order sets the integers sent to and
+        /// returned from the native side; inserting or reordering a member shifts every later
+        /// value.
+        /// </summary>
         public enum Error
         {
-            /// <summary>
-            /// The members carry no explicit values, so their order sets the integers sent to and
-            /// returned from the native side; inserting or reordering a member shifts every later
-            /// value.
-            /// </summary>
             no_errors,
             null_object,
             null_parameter,
@@ -74,12 +74,12 @@ namespace QuanoFen
         };
 
         /* Same as libtorrent::torrent_status::state_t */
+        /// <summary>
+        /// Order must match libtorrent's torrent_status state order, because the native code
+        /// returns the raw number.
+        /// </summary>
         public enum State
         {
-            /// <summary>
-            /// Order must match libtorrent's torrent_status state order, because the native code
-            /// returns the raw number.
-            /// </summary>
             queued_for_checking,
             checking_files,
             downloading_metadata,

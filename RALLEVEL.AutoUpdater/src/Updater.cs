@@ -119,7 +119,7 @@ namespace RALLEVEL.AutoUpdater
       return new Downloader.Implementations.LibTorrentDownloader(update);
     }
 
-    public static IInstaller InitIntaller(UpdateInfo update)
+    public static IInstaller InitInstaller(UpdateInfo update)
     {
       return new Installer.Implementations.CompactInstaller(update);
     }

@@ -652,7 +652,7 @@ namespace RALLEVEL.AutoUpdater
       if (!this._PerformPrecheck())
         return;
 
-      installer = Updater.InitIntaller(update);
+      installer = Updater.InitInstaller(update);
       installer.StatusChanged += installer_StatusChanged;
       installer.ProgressChanged += installer_ProgressChanged;
       installer.Error += installer_Error;

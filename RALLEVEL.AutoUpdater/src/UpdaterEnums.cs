@@ -33,12 +33,10 @@ namespace RALLEVEL.AutoUpdater
 
 	/// <summary>
 	/// Privilages checking phase enumeration.
+	/// Listed in the order in which privileges are checked, from None through Completed.
 	/// </summary>
 	public enum PrivilagesCheckPhase
 	{
-		/// <summary>
-		/// Listed in the order in which privileges are checked, from None through Completed.
-		/// </summary>
 		None,
 		FileWrite,
 		FileMove,

@@ -38,7 +38,7 @@ if [ ! -d "$game" ]; then
   done
   echo "game data" > "$rallevel/Game/Objects.pak"
 fi
-for dir in "$top/RALLEVEL.AutoUpdater" "$top/002_RALLEVEL"; do
+for dir in "$top/RALLEVEL.AutoUpdater" "$top/RALLEVEL.Launcher"; do
   cp -u "$dir"/bin/Debug/net48/*.exe "$dir"/bin/Debug/net48/*.dll "$rallevel/"
 done
 cp -u "$RUN/bin/libdorsanor.so" "$rallevel/"

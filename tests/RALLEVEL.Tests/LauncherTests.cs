@@ -21,7 +21,7 @@ namespace RALLEVEL.Tests
             Scratch.Write(Path.Combine(root, "Bin32", "CrysisWarsDedicatedServer.exe"), "exe");
             Scratch.Write(Path.Combine(root, "Support", "Patch 2.1.txt"), "notes");
             Scratch.StartLauncherIn(rallevel);
-            Launcher.Initalize();
+            Launcher.Initialize();
             Assert.True(Launcher.IsLauncherInPlace);
             Assert.True(Launcher.Is64BitSupported);
             Assert.True(Launcher.IsCrysisWars);
@@ -29,7 +29,7 @@ namespace RALLEVEL.Tests
 
             File.Delete(Path.Combine(rallevel, "bin32", "rallevel.dll"));
             Scratch.StartLauncherIn(rallevel);
-            Assert.Throws<LauncherOutOfPlaceException>(() => Launcher.Initalize());
+            Assert.Throws<LauncherOutOfPlaceException>(() => Launcher.Initialize());
         }
 
         [Fact]

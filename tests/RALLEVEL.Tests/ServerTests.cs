@@ -97,7 +97,7 @@ namespace RALLEVEL.Tests
             Assert.Contains("g_autoteambalance=0", lines);
             Assert.Contains("http_startserver port:8080", lines);
             Assert.DoesNotContain("g_nextlevel", lines);
-            var config = RallevelServerConfig.Initalize();
+            var config = RallevelServerConfig.Initialize();
             Assert.Equal("My \"Server\"", config.ServerName);
             Assert.Equal(16, config.MaxPlayers);
             Assert.False(config.AutoTeamBalance);

@@ -30,7 +30,7 @@ namespace RALLEVEL.Launcher
             try
             {
                 Log.Trace("Initializing the server configuration...");
-                config = RallevelServerConfig.Initalize();
+                config = RallevelServerConfig.Initialize();
 
                 c_tbTargetFile.Text = config.FilePath;
                 c_tbDriver.Text = config.Driver;

@@ -41,7 +41,7 @@ namespace RALLEVEL.Launcher
 
         public static bool Is64BitSupported { get; private set; }
 
-        public static bool IsActionmapperAvilable
+        public static bool IsActionmapperAvailable
         {
             get
             {
@@ -168,7 +168,7 @@ namespace RALLEVEL.Launcher
         /// Touching the class runs the static constructor. This then turns an out-of-place install
         /// into a LauncherOutOfPlaceException for the caller.
         /// </summary>
-        public static void Initalize()
+        public static void Initialize()
         {
             if (!IsLauncherInPlace)
                 throw new LauncherOutOfPlaceException();
@@ -304,7 +304,7 @@ namespace RALLEVEL.Launcher
 
         public static void StartActionmapper()
         {
-            if (!IsActionmapperAvilable) return;
+            if (!IsActionmapperAvailable) return;
 
             try
             {

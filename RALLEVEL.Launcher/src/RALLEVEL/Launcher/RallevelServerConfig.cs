@@ -13,7 +13,7 @@ namespace RALLEVEL.Launcher {
 		/// A missing file gives a config filled with defaults that exists only in memory until Save
 		/// is called.
 		/// </summary>
-		public static RallevelServerConfig Initalize() {
+		public static RallevelServerConfig Initialize() {
 			RallevelServerConfig c;
 			if(!File.Exists(ConfigFilePath)) { //not yet, start making a fresh one
 				c = new RallevelServerConfig(ConfigFilePath, new String[] { });

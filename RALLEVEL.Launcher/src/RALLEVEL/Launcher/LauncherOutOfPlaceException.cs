@@ -3,7 +3,7 @@ namespace RALLEVEL.Launcher
     #region Classes
 
     /// <summary>
-    /// Thrown by Launcher.Initalize when the game executable or bin32\rallevel.dll is not found
+    /// Thrown by Launcher.Initialize when the game executable or bin32\rallevel.dll is not found
     /// relative to the working directory.
     /// </summary>
     public sealed class LauncherOutOfPlaceException : LauncherException

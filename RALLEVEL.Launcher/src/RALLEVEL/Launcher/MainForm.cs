@@ -57,7 +57,7 @@ namespace RALLEVEL.Launcher
             {
                 // If initialisation fails, the process ends before InitializeComponent runs. Code
                 // below this try block can assume Launcher is initialised.
-                Launcher.Initalize( );
+                Launcher.Initialize( );
             }
             catch (Exception ex)
             {
@@ -99,7 +99,7 @@ namespace RALLEVEL.Launcher
 
             this.c_btnLaunchRallevel.Enabled = Launcher.IsRallevelLaunchable;
             this.c_btnServerLaunch.Enabled = Launcher.IsRallevelLaunchable;
-            this.c_btnConfigActionmaps.Enabled = Launcher.IsActionmapperAvilable;
+            this.c_btnConfigActionmaps.Enabled = Launcher.IsActionmapperAvailable;
 
             this.c_cbAutoCheckForUpdates.Checked = Settings.Instance.AutoCheckForUpdates;
 

@@ -90,7 +90,7 @@ namespace RALLEVEL.AutoUpdater
             // The worker writes to its own log file, so it does not share the parent's file.
             LogFilePath = Helpers.CombinePaths(
                 DocsFolder,
-                ("RALLEVEL.AutoUpdater" + (DidReceiveStartCommand ? ".Worker" : "") + ".exe.log")
+                "RALLEVEL.AutoUpdater" + (DidReceiveStartCommand ? ".Worker" : "") + ".exe.log"
             );
 
             Log.Enable(new FileLogTarget(LogFilePath, 32768));
@@ -150,7 +150,7 @@ namespace RALLEVEL.AutoUpdater
 
             ExitCode exitCode = 0;
             // A machine-wide name, so the instance check also spans user sessions.
-            string mutexName = (@"Global\" + ApplicationGuid);
+            string mutexName = @"Global\" + ApplicationGuid;
             {
                 bool isAnotherInstanceRunning = true;
                 using (var mutex = new Mutex(false, mutexName))
@@ -193,7 +193,7 @@ namespace RALLEVEL.AutoUpdater
                         }
                     }
 
-                    return ((int)exitCode);
+                    return (int)exitCode;
                 }
             }
         }
@@ -234,8 +234,7 @@ namespace RALLEVEL.AutoUpdater
 
             // Check privilages
             var privilages = new PrivilagesCheck();
-            bool result = privilages.Perform();
-            if (!result)
+            if (!privilages.Perform())
             {
                 string reason = "unknown cause";
                 switch (privilages.Phase)
@@ -302,8 +301,7 @@ namespace RALLEVEL.AutoUpdater
             {
                 Log.Note("Received update start command.");
 
-                Func<Form> provider = () => new UpdaterForm(update);
-                _RunMessageLoop(provider);
+                _RunMessageLoop(() => new UpdaterForm(update));
 
                 return ExitCode.Success;
             }
@@ -367,7 +365,7 @@ namespace RALLEVEL.AutoUpdater
             var copyProcess = new Process();
             // Passes this process's ID so that the worker can end this process, and the RALLEVEL
             // folder that the worker works on.
-            copyProcess.StartInfo.Arguments = ((IsDebugMode ? "-d " : "") + StartUpdateCommandArg + " " + Process.GetCurrentProcess().Id + " \"" + Rallevel.Folder + "\"");
+            copyProcess.StartInfo.Arguments = (IsDebugMode ? "-d " : "") + StartUpdateCommandArg + " " + Process.GetCurrentProcess().Id + " \"" + Rallevel.Folder + "\"";
             copyProcess.StartInfo.FileName = copyPaths[0];
             copyProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(copyProcess.StartInfo.FileName);
             copyProcess.Start();

@@ -833,12 +833,11 @@ namespace RALLEVEL.AutoUpdater
         this.downloader.DownloadSpeedChanged -= downloader_DownloadSpeedChanged;
 
         // Cancel and Dispose run on a pool thread so that closing the form does not wait on them.
-        WaitCallback cl = s =>
+        ThreadPool.QueueUserWorkItem(s =>
         {
           this.downloader.Cancel();
           this.downloader.Dispose();
-        };
-        ThreadPool.QueueUserWorkItem(cl);
+        });
       }
       if (installer != null)
       {

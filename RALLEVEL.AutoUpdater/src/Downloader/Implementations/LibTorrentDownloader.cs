@@ -157,8 +157,7 @@ namespace RALLEVEL.AutoUpdater.Downloader.Implementations
             // an existing file is reused.
             if (!File.Exists(TorrentPath))
             {
-                bool res = DownloadTorrentFile(Update.DownloadMirrors);
-                if (!res)
+                if (!DownloadTorrentFile(Update.DownloadMirrors))
                     throw new UpdaterException("Unable to download the torrent file from any known mirrors.");
             }
 

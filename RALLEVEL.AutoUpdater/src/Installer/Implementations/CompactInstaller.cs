@@ -79,11 +79,10 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 			addedOnlyDirs.Clear();
 
 			// Find out the ZIP archive in the update's folder.
-			string archivePath = "";
 			// Only the first *.zip at the top level of the download folder is used; FirstOrDefault
 			// gives null when there is none, and File.Exists(null) returns false, so the exception
 			// below is thrown.
-			archivePath = Directory.GetFiles(Update.DownloadPath, "*.zip", SearchOption.TopDirectoryOnly).FirstOrDefault();
+			string archivePath = Directory.GetFiles(Update.DownloadPath, "*.zip", SearchOption.TopDirectoryOnly).FirstOrDefault();
 			if (!File.Exists(archivePath))
 				throw new UpdaterException("The downloaded update is invalid or corrupt: no archive file could be located with extension 'zip'.");
 
@@ -102,13 +101,13 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 		private void _DoInstall()
 		{
 			// Filter the list to only files, as with some settings, the archive may contain folders as well.
-			var archiveFolders = from e in archive where !e.IsDirectory select e;
+			var archiveFiles = from e in archive where !e.IsDirectory select e;
 
 			// Progress will show progress as a percentage of total installation size, so we need that as well.
 			archive.ExtractProgress += archive_ExtractProgress;
 			// Totals are summed before any extraction so Progress has a fixed denominator; two
 			// entries of 300 and 700 bytes give 1000, and 300 extracted bytes show as 30%.
-			foreach (var entry in archiveFolders)
+			foreach (var entry in archiveFiles)
 			{
 				totalSizeToExtract += (ulong)entry.UncompressedSize;
 				allFileCount++;
@@ -127,7 +126,7 @@ namespace RALLEVEL.AutoUpdater.Installer.Implementations
 
 			// Go through all the files in the ZIP, backing up the existing ones, remembering the new ones and extracting them.
 			// A null entry follows the last one, so a cancel during the last extraction is seen too.
-			foreach (var entry in archiveFolders.Concat(new ZipEntry[] { null }))
+			foreach (var entry in archiveFiles.Concat(new ZipEntry[] { null }))
 			{
 				// Cancelling must notify the thread and not jump right to cancel, as this method
 				// must be able to handle the cancellation itself in case it was started while installing.

@@ -59,26 +59,26 @@ namespace Ixvizo
                 // The subscription is swapped in with CompareExchange and retried when another
                 // thread changed the list first, so no concurrent add or remove is lost.
                 EventHandler<ValueEventArgs<T>> current = valueAvailableEventHandler;
-                EventHandler<ValueEventArgs<T>> sender;
+                EventHandler<ValueEventArgs<T>> comparand;
                 do
                 {
-                    sender = current;
-                    var newValue = (EventHandler<ValueEventArgs<T>>)Delegate.Combine(sender, value);
-                    current = Interlocked.CompareExchange(ref valueAvailableEventHandler, newValue, sender);
+                    comparand = current;
+                    var newValue = (EventHandler<ValueEventArgs<T>>)Delegate.Combine(comparand, value);
+                    current = Interlocked.CompareExchange(ref valueAvailableEventHandler, newValue, comparand);
                 }
-                while (current != sender);
+                while (current != comparand);
             }
             remove
             {
                 EventHandler<ValueEventArgs<T>> current = valueAvailableEventHandler;
-                EventHandler<ValueEventArgs<T>> sender;
+                EventHandler<ValueEventArgs<T>> comparand;
                 do
                 {
-                    sender = current;
-                    var newValue = (EventHandler<ValueEventArgs<T>>)Delegate.Remove(sender, value);
-                    current = Interlocked.CompareExchange(ref valueAvailableEventHandler, newValue, sender);
+                    comparand = current;
+                    var newValue = (EventHandler<ValueEventArgs<T>>)Delegate.Remove(comparand, value);
+                    current = Interlocked.CompareExchange(ref valueAvailableEventHandler, newValue, comparand);
                 }
-                while (current != sender);
+                while (current != comparand);
             }
         }
 
@@ -87,26 +87,26 @@ namespace Ixvizo
             add
             {
                 EventHandler<ExceptionEventArgs> current = providerErrorEventHandler;
-                EventHandler<ExceptionEventArgs> sender;
+                EventHandler<ExceptionEventArgs> comparand;
                 do
                 {
-                    sender = current;
-                    EventHandler<ExceptionEventArgs> newValue = (EventHandler<ExceptionEventArgs>)Delegate.Combine(sender, value);
-                    current = Interlocked.CompareExchange(ref providerErrorEventHandler, newValue, sender);
+                    comparand = current;
+                    EventHandler<ExceptionEventArgs> newValue = (EventHandler<ExceptionEventArgs>)Delegate.Combine(comparand, value);
+                    current = Interlocked.CompareExchange(ref providerErrorEventHandler, newValue, comparand);
                 }
-                while (current != sender);
+                while (current != comparand);
             }
             remove
             {
                 EventHandler<ExceptionEventArgs> current = providerErrorEventHandler;
-                EventHandler<ExceptionEventArgs> sender;
+                EventHandler<ExceptionEventArgs> comparand;
                 do
                 {
-                    sender = current;
-                    EventHandler<ExceptionEventArgs> newValue = (EventHandler<ExceptionEventArgs>)Delegate.Remove(sender, value);
-                    current = Interlocked.CompareExchange(ref providerErrorEventHandler, newValue, sender);
+                    comparand = current;
+                    EventHandler<ExceptionEventArgs> newValue = (EventHandler<ExceptionEventArgs>)Delegate.Remove(comparand, value);
+                    current = Interlocked.CompareExchange(ref providerErrorEventHandler, newValue, comparand);
                 }
-                while (current != sender);
+                while (current != comparand);
             }
         }
 

@@ -104,8 +104,8 @@ namespace RALLEVEL.Launcher.Repair
                 var rootNode = doc.Root;
 
                 // compare RALLEVEL versions before continuing
-                var rallevelHashList = rootNode.Attribute("ProgramVersion") ?? rootNode.Attribute("ProgamVersion");
-                var rallevelHashListVersion = rallevelHashList.Value;
+                var versionAttribute = rootNode.Attribute("ProgramVersion") ?? rootNode.Attribute("ProgamVersion");
+                var rallevelHashListVersion = versionAttribute.Value;
                 if (rallevelHashListVersion != rallevelVersion)
                 {
                     if (rallevelVersion == "N/A")

@@ -19,7 +19,7 @@ namespace RALLEVEL.AutoUpdater.Common
 		UpdateInfo Update { get; }
 
 		/// <summary>
-		/// Gets if the installation can be cancelled opr not.
+		/// Gets if the installation can be cancelled or not.
 		/// </summary>
 		bool CanCancel { get; }
 
